@@ -1,0 +1,60 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class ConeAttackEffect : AttackEffect
+{
+	private float damageModifier;
+	
+	private float radius;
+	private float angle;
+	
+	public float DamageModifier
+	{
+		set { this.damageModifier = value;}
+	}
+	
+	public float Radius
+	{
+		set { this.radius = value; }
+	}
+	
+	public float Angle
+	{
+		set { this.angle = value; }
+	}
+	
+	public ConeAttackEffect()
+	{
+		this.damageModifier = 1;
+	}
+	
+	public override void Execute(GameObject attacker, GameObject defender)
+	{
+		float damageDone =  Random.Range(attacker.GetComponent<StatHolder>().MinBaseAttack, attacker.GetComponent<StatHolder>().MaxBaseAttack) + attacker.GetComponent<StatHolder>().Attack;
+		
+		Vector2 attackerPosition = new Vector3(attacker.transform.position.x, attacker.transform.position.z);
+		Vector2 defenderPosition = new Vector3(defender.transform.position.x, defender.transform.position.z);
+		Vector2 directionVector = defenderPosition - attackerPosition;
+		
+		float attackerFaceAngle = Mathf.Atan2(directionVector.y, directionVector.x);
+		
+		List<GameObject> enemyList = LumiaCore.EnemyList;
+		
+		foreach(GameObject enemy in enemyList)
+		{
+			Vector2 enemyPosition = new Vector2(enemy.transform.position.x, enemy.transform.position.z);
+			
+			if(LumiaMath.DistanceSquared(attackerPosition, enemyPosition) < (radius * radius))
+			{
+				Vector2 direction = enemyPosition - attackerPosition;
+				float enemyAngle = Mathf.Atan2(direction.y, direction.x);
+				
+				if(enemyAngle > attackerFaceAngle - (angle * .5f) && enemyAngle < attackerFaceAngle + (angle * .5f))
+				{
+					
+					CombatHandler.ResolveAttack(damageDone * damageModifier, DamageType.Physical, attacker, enemy);
+				}
+			}
+		}
+	}
+}
