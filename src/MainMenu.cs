@@ -50,6 +50,10 @@ public class MainMenu : MonoBehaviour {
                 Application.Quit();
             }
 
+            if (GUI.Button(new Rect((Screen.width / 2) - (300 / 2), Screen.height * 0.7f, 300, 60), "Options")) {
+                base.gameObject.GetComponent<MenuEffectHandler>().ChangeScreenTo(ScreenChange.Options);
+            }
+
             // recruiting shit
             GUI.color = Color.black;
             // Four black copies offset by one pixel diagonally, then a white copy on top, give the

@@ -52,7 +52,7 @@ public class NetworkScript : MonoBehaviour {
     /// Default stat spread per class. Each class puts 40, 20, 20, 5 and 1 on its five stats in a
     /// different order, 86 points in all. An unknown class gets a PlayerData with default values.
     /// </summary>
-    public PlayerData GetBuild(PlayerClass buildName) {
+    public static PlayerData GetBuild(PlayerClass buildName) {
         PlayerData build = new PlayerData();
         switch (buildName) {
             case PlayerClass.Reaper: {

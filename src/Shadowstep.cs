@@ -24,7 +24,8 @@ public class Shadowstep : ClassSkill
         Vector3 targetPosition = target.transform.position + (-direction) * 1.5f;
 
         // Get target node and check if it's impassable.
-        Node targetNode = LevelHandler.GetNode(Mathf.RoundToInt(targetPosition.x), Mathf.RoundToInt(targetPosition.z), LumiaCore.Player.GetComponent<CharacterControllerScript>().CurrentLevelID);
+        Level level = LevelHandler.GetLevel(LumiaCore.Player.GetComponent<CharacterControllerScript>().CurrentLevelID);
+        PathNode targetNode = LevelHandler.GetNode(Mathf.RoundToInt(targetPosition.x - level.StartPosition.x), Mathf.RoundToInt(targetPosition.z - level.StartPosition.z), level.LevelID);
         if (!targetNode.Impassable)
             return targetPosition;
         else

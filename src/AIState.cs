@@ -1,0 +1,7 @@
+public enum AIState {
+    Idle,
+    Chasing,
+    Attacking,
+    Fleeing,
+    Avoiding,
+}

@@ -1,0 +1,5 @@
+public enum AggroLevel {
+    Neutral,
+    Annoyed,
+    Hostile,
+}

@@ -1,0 +1,5 @@
+public enum AttackMode {
+    AutoAttack = 0,
+    MagicalSkill,
+    PhysicalSkill,
+}

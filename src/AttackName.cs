@@ -1,0 +1,16 @@
+public enum AttackName {
+    None = 0,
+    AutoAttack = 1,
+    GlacialAttack,
+    SoulAttack,
+    FlameArrowAttack,
+    SparkAttack,
+    LightAttack,
+    ShadowCone,
+    PhantasmagoriaAttack,
+    VirtualAttack,
+    Impact,
+    Shadowstep,
+    SoulLink,
+    Smile,
+}

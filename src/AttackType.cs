@@ -1,0 +1,5 @@
+public enum AttackType {
+    None,
+    Slow,
+    Fast,
+}

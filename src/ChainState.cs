@@ -1,0 +1,4 @@
+public enum ChainState {
+    Inactive,
+    Active,
+}

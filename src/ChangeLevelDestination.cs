@@ -1,0 +1,5 @@
+public enum ChangeLevelDestination {
+    Start,
+    End,
+    None,
+}

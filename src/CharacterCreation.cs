@@ -1,0 +1,62 @@
+using UnityEngine;
+
+/// <summary>
+/// Character creation screen: a name and one of the four classes. Create hands the build to
+/// CharacterSelection. Window id 3.
+/// </summary>
+public class CharacterCreation : MenuWindow {
+    #region Private Fields
+    private string characterName;
+    private PlayerClass selectedClass;
+    private PlayerClass[] classes;
+    #endregion
+
+    #region Methods
+    void Start() {
+        windowRect = new Rect(0, 0, Screen.width, Screen.height);
+        characterName = string.Empty;
+        selectedClass = PlayerClass.Reaper;
+        classes = new[] { PlayerClass.Reaper, PlayerClass.Assassin, PlayerClass.Guardian, PlayerClass.Purifier };
+    }
+
+    public GUIStyle WindowStyle;
+
+    void OnGUI() {
+        if (MenuActive) {
+            windowRect = GUI.Window(3, windowRect, Window, string.Empty, WindowStyle);
+        }
+    }
+
+    private void Window(int windowID) {
+        GUI.Box(new Rect(Screen.width / 2 - 300, 100, 600, 410), string.Empty);
+        GUI.Label(new Rect(Screen.width / 2 - 200, 120, 100, 24), "Name:");
+        characterName = GUI.TextField(new Rect(Screen.width / 2 - 100, 120, 300, 24), characterName);
+
+        for (int i = 0; i < classes.Length; i++) {
+            PlayerData build = NetworkScript.GetBuild(classes[i]);
+            if (GUI.Button(new Rect(Screen.width / 2 - 250, 170 + i * 50, 150, 40), classes[i].ToString())) {
+                selectedClass = classes[i];
+            }
+            GUI.Label(new Rect(Screen.width / 2 - 80, 170 + i * 50, 330, 40), "Str " + build.Str + "  Dex " + build.Dex
+                + "  Agi " + build.Agi + "  Vit " + build.Vit + "  Luk " + build.Luk);
+        }
+
+        // An empty name blocks creation, as an empty server name blocks StartNewServer.
+        if (GUI.Button(new Rect(Screen.width / 2 + 150, 400, 150, 50), "Create") && characterName != string.Empty) {
+            PlayerData build = NetworkScript.GetBuild(selectedClass);
+            CharacterSelection characterSelection = base.gameObject.GetComponent<CharacterSelection>();
+            characterSelection.Character = new MenuStatHolder(characterName, build.ClassSkill, build.Str, build.Dex, build.Agi, build.Vit, build.Luk);
+            characterSelection.CharacterClass = selectedClass;
+            base.gameObject.GetComponent<MenuEffectHandler>().ChangeScreenTo(ScreenChange.CharacterSelection);
+        }
+
+        if (GUI.Button(new Rect(Screen.width / 2 + 150, 460, 150, 35), "Back")) {
+            base.gameObject.GetComponent<MenuEffectHandler>().ChangeScreenTo(ScreenChange.CharacterSelection);
+        }
+    }
+
+    void Update() {
+
+    }
+    #endregion
+}

@@ -1,0 +1,7 @@
+public enum CharacterMoveState {
+    Idle,
+    Moving,
+    MoveAlongPath,
+    WaitingBetweenAttacks,
+    Attacking,
+}

@@ -1,0 +1,4 @@
+public enum ChatHandlerState {
+    TextFieldInactive,
+    TextFieldActive,
+}

@@ -1,0 +1,6 @@
+public enum ClassSkillName {
+    Impact,
+    Shadowstep,
+    SoulLink,
+    Smile,
+}

@@ -1,0 +1,6 @@
+public enum CombatFlag {
+    Counter,
+    AlwaysHits,
+    IgnoreDefense,
+    NotSoulLinkable,
+}

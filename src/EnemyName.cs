@@ -1,0 +1,18 @@
+public enum EnemyName {
+    Blubb,
+    Scorpcrab,
+    Battlerawr,
+    Blablubb,
+    Scioncrab,
+    Salarawr,
+    Bubblob,
+    Mizucrub,
+    Umirawr,
+    Nublub,
+    Qurrabu,
+    Nekonyaa,
+    BlubTheAlmighty,
+    TheScorpbutcher,
+    Lucky,
+    HardRockFirelord,
+}

@@ -1,0 +1,6 @@
+public enum FaceDirection {
+    Up,
+    Right,
+    Down,
+    Left,
+}

@@ -1,0 +1,5 @@
+public enum FleeingType {
+    RunAway,
+    RunToNearest,
+    Retreated,
+}

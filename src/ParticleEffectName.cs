@@ -1,0 +1,18 @@
+public enum ParticleEffectName {
+    None,
+    GlacialEffect,
+    SoulEffect,
+    FlameArrowEffect,
+    Flash,
+    LightFlash,
+    ShadowEffect,
+    PhantasmagoriaEffect,
+    VirtualEffect,
+    CritEffect,
+    HealEffect,
+    Sparks,
+    LevelUpEffect,
+    LevelUpEffect2,
+    DeathEffect,
+    ShadowstepEffect,
+}

@@ -1,0 +1,6 @@
+public enum PlayerClass {
+    Reaper,
+    Assassin,
+    Guardian,
+    Purifier,
+}

@@ -1,0 +1,6 @@
+public enum QuestGUIElementState {
+    Initial,
+    Tracking,
+    QuestCompleted,
+    Disappearing,
+}

@@ -1,0 +1,15 @@
+public enum QuestName {
+    Blubbies,
+    Rawries,
+    BlubBoss,
+    NoesAll,
+    Carpsss,
+    ScorpBoss,
+    Beach,
+    Mizuzu,
+    RawrBoss,
+    Nyaa,
+    Qurr,
+    Durrur,
+    Firelord,
+}

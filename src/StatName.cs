@@ -1,0 +1,7 @@
+public enum StatName {
+    Strength,
+    Dexterity,
+    Agility,
+    Vitality,
+    Luck,
+}
