@@ -16,6 +16,7 @@ namespace UnityEngine
         internal static readonly List<Object> pendingDestroys = new List<Object>();
         internal static readonly List<string> soundsPlayed = new List<string>();
         internal static bool buildingPrefabs;
+        internal static bool loadingScene;
         internal static int pendingLevel = -1;
         private static GameObject hovered;
 
@@ -233,16 +234,29 @@ namespace UnityEngine
             sceneObjects.Remove(gameObject);
         }
 
-        /// <summary>Destroys every object not kept by DontDestroyOnLoad and builds scene n.</summary>
+        /// <summary>
+        /// Destroys every object not kept by DontDestroyOnLoad and builds scene n: as from a scene
+        /// file, every object and field is made first, then Awake runs on each in order.
+        /// </summary>
         public static void LoadLevel(int level)
         {
+            DestroyPending();
             foreach (GameObject gameObject in sceneObjects.ToArray())
                 if (!gameObject.destroyed && !gameObject.transform.root.gameObject.keptOnLoad) DestroyTree(gameObject);
             prefabs.Clear();
             hovered = null;
             NetworkView.sceneViewCounter = 0;
             Application.loadedLevel = level;
-            if (SceneBuilder != null) SceneBuilder(level);
+            loadingScene = true;
+            try
+            {
+                if (SceneBuilder != null) SceneBuilder(level);
+            }
+            finally
+            {
+                loadingScene = false;
+            }
+            foreach (MonoBehaviour behaviour in Behaviours(false)) Awake(behaviour);
         }
 
         /// <summary>Start-program input for the next frame; x and y are screen pixels, origin top left.</summary>

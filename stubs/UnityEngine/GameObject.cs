@@ -38,11 +38,14 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
-        /// <summary>Awake runs at once for an object in the scene; Start waits for the next frame.</summary>
+        /// <summary>
+        /// Awake runs at once for an object in the scene (while a scene loads, once it is all
+        /// made); Start waits for the next frame.
+        /// </summary>
         public Component AddComponent(Type type)
         {
             Component component = NewComponent(type);
-            if (InScene) Engine.Awake(component);
+            if (InScene && !Engine.loadingScene) Engine.Awake(component);
             return component;
         }
 
