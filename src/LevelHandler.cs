@@ -100,8 +100,9 @@ public class LevelHandler : MonoBehaviour {
 			if(i == 0 || i == RoomsPerLevel - 1) {
 				room = CreateRoom(levelID,EndRoomSize,EndRoomSize);
 			} else {
-				// Odd heights only: see CreateRoom.
-				int height = 7 + 2 * random.Next(3);
+				// Odd heights only (see CreateRoom), and near square, so that a path into a
+				// neighbouring room takes Pathfinding under 200 steps.
+				int height = 9 + 2 * random.Next(2);
 				room = CreateRoom(levelID,(poolSizes[levelID] + height - 1) / height,height);
 			}
 			
@@ -171,8 +172,8 @@ public class LevelHandler : MonoBehaviour {
 	
 	/// <summary>
 	/// Joins room to a free door of the newest placed room it fits, going back to older rooms
-	/// only where it fits nowhere, so a stage grows as a chain. The topmost placed room's upper
-	/// door is always free and clear, so a place is always found.
+	/// only where it fits nowhere, so a stage grows as a chain. The Down door of the placed room
+	/// reaching highest in y is always free with nothing beyond it, so a place is always found.
 	/// </summary>
 	private void PlaceRoom(Room room, List<GameObject> placedRooms) {
 		for(int i = placedRooms.Count - 1;i>=0;i--) {
