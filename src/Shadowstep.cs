@@ -18,10 +18,10 @@ public class Shadowstep : ClassSkill
 
     private Vector3 CalculateTargetPosition(Vector3 currentPosition, GameObject target)
     {
-        // Unit vector from attacker to target; stepping back along its negation lands 1.5 units on
-        // the far side of the target.
+        // Unit vector from attacker to target; stepping on along it lands 1.5 units on the far side
+        // of the target.
         Vector3 direction = Vector3.Normalize(target.transform.position - currentPosition);
-        Vector3 targetPosition = target.transform.position + (-direction) * 1.5f;
+        Vector3 targetPosition = target.transform.position + direction * 1.5f;
 
         // Get target node and check if it's impassable.
         Level level = LevelHandler.GetLevel(LumiaCore.Player.GetComponent<CharacterControllerScript>().CurrentLevelID);

@@ -215,7 +215,7 @@ namespace UnityEngine
             foreach (Object target in targets)
             {
                 GameObject gameObject = target as GameObject;
-                if (gameObject != null) DestroyTree(gameObject);
+                if ((object)gameObject != null) DestroyTree(gameObject);
                 else
                 {
                     Component component = (Component)target;
