@@ -85,14 +85,14 @@ public class StatHolder : MonoBehaviour
 
 	#region Hit Points
 	/// <summary>
-	/// Once set (enemies, other peers' players), the set value; until then 200 plus 10 per level
-	/// and 10 per Vitality point. Times the difficulty multiplier either way.
+	/// Once set (enemies, other peers' players), the set value; until then 300 plus 20 per level
+	/// and 20 per Vitality point. Times the difficulty multiplier either way.
 	/// </summary>
 	public int HP
 	{
 		get
 		{
-			int baseHP = hitPointsSet ? hitPoints.Value : 200 + level * 10 + Total(vitality) * 10;
+			int baseHP = hitPointsSet ? hitPoints.Value : 300 + level * 20 + Total(vitality) * 20;
 			return Mathf.RoundToInt(baseHP * hitPoints.Modifier);
 		}
 		set
@@ -126,15 +126,15 @@ public class StatHolder : MonoBehaviour
 	public int MaxBaseAttack { get { return Total(maxBaseAttack); } set { maxBaseAttack.Value = value; } }
 
 	/// <summary>
-	/// Strength plus the square of its tens (40 gives 40 + 16), plus a fifth of Dexterity and of
-	/// Luck.
+	/// Strength plus five times the square of its tens (40 gives 40 + 80), plus a fifth of
+	/// Dexterity and of Luck.
 	/// </summary>
 	public int Attack
 	{
 		get
 		{
 			int str = Total(strength);
-			return str + (str / 10) * (str / 10) + Total(dexterity) / 5 + Total(luck) / 5;
+			return str + 5 * (str / 10) * (str / 10) + Total(dexterity) / 5 + Total(luck) / 5;
 		}
 	}
 
@@ -178,9 +178,9 @@ public class StatHolder : MonoBehaviour
 	public int Defense { get { return defenseBonus + Total(vitality) / 5; } }
 
 	/// <summary>
-	/// Flat physical damage taken away: a fifth of Vitality.
+	/// Flat physical damage taken away: half of Vitality.
 	/// </summary>
-	public int VitalityDefense { get { return Total(vitality) / 5; } }
+	public int VitalityDefense { get { return Total(vitality) / 2; } }
 
 	/// <summary>
 	/// Percent of magical damage taken away: a fifth of Intelligence.

@@ -139,7 +139,7 @@ public class ClassSkillTests
         screen = Play.Screen();
         Assert.Contains("label \"Level 2 Reaper\"", screen);
         Assert.Contains("label \"24\" (283, 466", screen);
-        Assert.Contains("label \"80 - 95\"", screen);
+        Assert.Contains("label \"144 - 159\"", screen);
         Assert.DoesNotContain("NewLevelUp", screen);
 
         Play.Click(270, 285);
@@ -147,6 +147,6 @@ public class ClassSkillTests
         screen = Play.Screen();
         Assert.Contains("label \"41\" (195, 275", screen);
         Assert.Contains("label \"18\" (283, 466", screen);
-        Assert.Contains("label \"81 - 96\"", screen);
+        Assert.Contains("label \"145 - 160\"", screen);
     }
 }

@@ -40,7 +40,7 @@ public class CombatTests
         Assert.Equal(100, Hit(defender, 100));
         defence.Vitality = 50;
         defence.DefenseBonus = 8;
-        Assert.Equal(72, Hit(defender, 100));                     // 18% off, then 10
+        Assert.Equal(57, Hit(defender, 100));                     // 18% off, then 25
         defence.Intelligence = 50;
         Assert.Equal(80, Hit(defender, 100, DamageType.Magical)); // 10% off, then 10
         Assert.Equal(100, Hit(defender, 100, DamageType.Physical, CombatFlag.IgnoreDefense));
@@ -52,7 +52,7 @@ public class CombatTests
         Assert.Equal(0, Hit(defender, 100));
         Play.Wait(0.1f);
         Assert.Contains("text \"Miss!\"", Play.Screen());
-        Assert.Equal(72, Hit(defender, 100, DamageType.Physical, CombatFlag.AlwaysHits));
+        Assert.Equal(57, Hit(defender, 100, DamageType.Physical, CombatFlag.AlwaysHits));
 
         attacker.ChainCritBonus = 100;
         Assert.Equal(150, Hit(defender, 100));                    // hits despite Dodge, no defence, x1.5
@@ -80,12 +80,12 @@ public class CombatTests
         Play.Host("Rea", "Reaper");
         Play.Key("c");
         string screen = Play.Screen();
-        Assert.Contains("label \"730 / 730\"", screen);                     // 200 + 10 a level (33) + 10 a Vit (20)
-        Assert.Contains("label \"80 - 95\"", screen);                       // base 20-35 + Str 40 + 4 * 4 + Dex 20 / 5
+        Assert.Contains("label \"1360 / 1360\"", screen);                   // 300 + 20 a level (33) + 20 a Vit (20)
+        Assert.Contains("label \"144 - 159\"", screen);                     // base 20-35 + Str 40 + 5 * 4 * 4 + Dex 20 / 5
         Assert.Contains("label \"28\" (545, 310", screen);                  // Dex + level / 4
         Assert.Contains("label \"1%\"", screen);                            // 1 + Luk / 3
         Assert.Contains("label \"0.83s\"", screen);                         // 100 / (100 + Dex)
-        Assert.Contains("label \"4% + 4\"", screen);                        // Vit / 5, twice
+        Assert.Contains("label \"4% + 10\"", screen);                       // Vit / 5, Vit / 2
         Assert.Contains("label \"13\" (545, 450", screen);                  // Agi + level / 4
         Assert.Contains("label \"2 HP/s\"", screen);                        // Vit / 10
 
@@ -96,17 +96,17 @@ public class CombatTests
         stats.LuckBonus = 30;
         Play.Wait(0.05f);
         screen = Play.Screen();
-        Assert.Contains("label \"105 - 120\"", screen);                     // Str 50 + 5 * 5 + 4 + Luk 31 / 5
+        Assert.Contains("label \"205 - 220\"", screen);                     // Str 50 + 5 * 5 * 5 + 4 + Luk 31 / 5
         Assert.Contains("label \"11%\"", screen);
-        Assert.Contains("label \"6% + 6\"", screen);
-        Assert.Contains("label \"700 / 830\"", screen);
+        Assert.Contains("label \"6% + 15\"", screen);
+        Assert.Contains("label \"700 / 1560\"", screen);
         Assert.Contains("label \"40\" (195, 275", screen);                  // the window shows the base
 
-        stats.CurrentHP = 830;
+        stats.CurrentHP = 1560;
         stats.VitalityBonus = 0;
-        Assert.Equal(730, stats.CurrentHP);
+        Assert.Equal(1360, stats.CurrentHP);
         stats.VitalityBonus = 10;
-        Assert.Equal(830, stats.CurrentHP);                                 // full HP follows HP
+        Assert.Equal(1560, stats.CurrentHP);                                // full HP follows HP
     }
 
     [Fact]
@@ -157,22 +157,22 @@ public class CombatTests
         Play.Host("Rea", "Reaper");
         StatHolder attacker = LumiaCore.Player.GetComponent<StatHolder>();
         attacker.MinBaseAttack = 20;
-        attacker.MaxBaseAttack = 20;                                        // 20 + Attack 60
+        attacker.MaxBaseAttack = 20;                                        // 20 + Attack 124
         StatHolder near = Blubb(0, 2.5f).GetComponent<StatHolder>();
         StatHolder far = Blubb(1, -6).GetComponent<StatHolder>();
         StatHolder beyond = Blubb(2, 7.5f).GetComponent<StatHolder>();
 
         UnityEngine.Random.InitState(1);
         new Impact().Execute(LumiaCore.Player, null);
-        Assert.Equal(80, near.HP - near.CurrentHP);
+        Assert.Equal(144, near.HP - near.CurrentHP);
         Assert.Equal(far.HP, far.CurrentHP);
 
         Impact impact = new Impact();
         int calls = 1;
         while (!impact.ChargeUp(LumiaCore.Player, null)) calls++;
         Assert.InRange(calls, 120, 121);                                    // 2 s of frames
-        Assert.Equal(280, near.HP - near.CurrentHP);
-        Assert.Equal(200, far.HP - far.CurrentHP);
+        Assert.Equal(504, near.HP - near.CurrentHP);
+        Assert.Equal(360, far.HP - far.CurrentHP);
         Assert.Equal(beyond.HP, beyond.CurrentHP);
         Assert.True(impact.IsOnCooldown);
         Assert.False(impact.ChargeUp(LumiaCore.Player, null));
