@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Diagnostics;
 using System.Globalization;
 using System.Threading;
 using UnityEngine;
@@ -14,6 +15,10 @@ public static class Program
 
     /// <summary>With EXAMPLE_REALTIME=1 frames keep running in real time while no command is waiting.</summary>
     private static readonly bool realtime = Environment.GetEnvironmentVariable("EXAMPLE_REALTIME") == "1";
+
+    /// <summary>In real time a frame is due every FrameTime of this clock, whatever the frames cost.</summary>
+    private static readonly Stopwatch clock = Stopwatch.StartNew();
+    private static TimeSpan nextFrame;
 
     public static int Main()
     {
@@ -52,7 +57,7 @@ public static class Program
         while (!lines.IsCompleted)
         {
             string line;
-            if (lines.TryTake(out line, FrameTime)) Run(line);
+            if (lines.TryTake(out line, UntilNextFrame())) Run(line);
             else if (!lines.IsCompleted) RunFrame();
         }
     }
@@ -61,6 +66,15 @@ public static class Program
     {
         Engine.Frame();
         if (Engine.QuitRequested) Exit();
+        // After a stall of more than a quarter second the clock moves on rather than rushing frames.
+        nextFrame += FrameTime;
+        if (clock.Elapsed - nextFrame > TimeSpan.FromSeconds(0.25)) nextFrame = clock.Elapsed;
+    }
+
+    private static TimeSpan UntilNextFrame()
+    {
+        TimeSpan wait = nextFrame - clock.Elapsed;
+        return wait > TimeSpan.Zero ? wait : TimeSpan.Zero;
     }
 
     private static void Exit()
@@ -92,8 +106,8 @@ public static class Program
         }
         for (int i = 0; i < frames; i++)
         {
+            if (realtime && waiting) Thread.Sleep(UntilNextFrame());
             RunFrame();
-            if (realtime && waiting) Thread.Sleep(FrameTime);
         }
     }
 

@@ -8,8 +8,8 @@ using UnityEngine;
 /// </summary>
 public static class Scenes
 {
-    /// <summary>Templates stand here, out of sight below every stage, so only their copies are seen.</summary>
-    private static readonly Vector3 OutOfSight = new Vector3(0, -1000, 0);
+    /// <summary>Templates stand here, far below and behind every camera, so only their copies are seen.</summary>
+    private static readonly Vector3 OutOfSight = new Vector3(100000, -1000, -100000);
 
     /// <summary>Builds scene 0 (the menu) or scene 1 (the game with its prefabs).</summary>
     public static void Build(int level)

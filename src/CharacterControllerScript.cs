@@ -398,7 +398,7 @@ public class CharacterControllerScript : MonoBehaviour {
 		// Dead characters are hidden and moved out of the playfield rather than destroyed, so
 		// their index in LumiaCore stays valid.
 		gameObject.transform.position = new Vector3(-100, 100, -100);
-		statHolder.Alive = false;
+		GetComponent<StatHolder>().Alive = false;
 	}
 
 	// Update is called once per frame
