@@ -21,8 +21,11 @@ public class StatHolder : MonoBehaviour
 	private int currentHP;
 	private bool fullHP = true;
 
-	private Stat<int> minBaseAttack = new Stat<int>(20, 0);
-	private Stat<int> maxBaseAttack = new Stat<int>(35, 0);
+	/// <summary>
+	/// The player's roll; SpawnHandler sets every enemy's own.
+	/// </summary>
+	private Stat<int> minBaseAttack = new Stat<int>(100, 0);
+	private Stat<int> maxBaseAttack = new Stat<int>(150, 0);
 
 	/// <summary>
 	/// Value is the base speed, BonusValue MovementSpeedBonus, Modifier MovementSpeedModifier.
@@ -85,14 +88,14 @@ public class StatHolder : MonoBehaviour
 
 	#region Hit Points
 	/// <summary>
-	/// Once set (enemies, other peers' players), the set value; until then 300 plus 20 per level
-	/// and 20 per Vitality point. Times the difficulty multiplier either way.
+	/// Once set (enemies, other peers' players), the set value; until then 100 per level and 50 per
+	/// Vitality point. Times the difficulty multiplier either way.
 	/// </summary>
 	public int HP
 	{
 		get
 		{
-			int baseHP = hitPointsSet ? hitPoints.Value : 300 + level * 20 + Total(vitality) * 20;
+			int baseHP = hitPointsSet ? hitPoints.Value : level * 100 + Total(vitality) * 50;
 			return Mathf.RoundToInt(baseHP * hitPoints.Modifier);
 		}
 		set

@@ -139,7 +139,7 @@ public class ClassSkillTests
         screen = Play.Screen();
         Assert.Contains("label \"Level 2 Reaper\"", screen);
         Assert.Contains("label \"24\" (283, 466", screen);
-        Assert.Contains("label \"144 - 159\"", screen);
+        Assert.Contains("label \"224 - 274\"", screen);
         Assert.DoesNotContain("NewLevelUp", screen);
 
         Play.Click(270, 285);
@@ -147,6 +147,6 @@ public class ClassSkillTests
         screen = Play.Screen();
         Assert.Contains("label \"41\" (195, 275", screen);
         Assert.Contains("label \"18\" (283, 466", screen);
-        Assert.Contains("label \"145 - 160\"", screen);
+        Assert.Contains("label \"225 - 275\"", screen);
     }
 }

@@ -80,8 +80,8 @@ public class CombatTests
         Play.Host("Rea", "Reaper");
         Play.Key("c");
         string screen = Play.Screen();
-        Assert.Contains("label \"1360 / 1360\"", screen);                   // 300 + 20 a level (33) + 20 a Vit (20)
-        Assert.Contains("label \"144 - 159\"", screen);                     // base 20-35 + Str 40 + 5 * 4 * 4 + Dex 20 / 5
+        Assert.Contains("label \"4300 / 4300\"", screen);                   // 100 a level (33) + 50 a Vit (20)
+        Assert.Contains("label \"224 - 274\"", screen);                     // base 100-150 + Str 40 + 5 * 4 * 4 + Dex 20 / 5
         Assert.Contains("label \"28\" (545, 310", screen);                  // Dex + level / 4
         Assert.Contains("label \"1%\"", screen);                            // 1 + Luk / 3
         Assert.Contains("label \"0.83s\"", screen);                         // 100 / (100 + Dex)
@@ -96,17 +96,17 @@ public class CombatTests
         stats.LuckBonus = 30;
         Play.Wait(0.05f);
         screen = Play.Screen();
-        Assert.Contains("label \"205 - 220\"", screen);                     // Str 50 + 5 * 5 * 5 + 4 + Luk 31 / 5
+        Assert.Contains("label \"285 - 335\"", screen);                     // base 100-150 + Str 50 + 5 * 5 * 5 + 4 + Luk 31 / 5
         Assert.Contains("label \"11%\"", screen);
         Assert.Contains("label \"6% + 15\"", screen);
-        Assert.Contains("label \"700 / 1560\"", screen);
+        Assert.Contains("label \"700 / 4800\"", screen);
         Assert.Contains("label \"40\" (195, 275", screen);                  // the window shows the base
 
-        stats.CurrentHP = 1560;
+        stats.CurrentHP = 4800;
         stats.VitalityBonus = 0;
-        Assert.Equal(1360, stats.CurrentHP);
+        Assert.Equal(4300, stats.CurrentHP);
         stats.VitalityBonus = 10;
-        Assert.Equal(1560, stats.CurrentHP);                                // full HP follows HP
+        Assert.Equal(4800, stats.CurrentHP);                                // full HP follows HP
     }
 
     [Fact]
