@@ -40,6 +40,7 @@ public class SkillBarScript : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
+        mouseIsOnElement = IsMouseOnButton();
     }
     
     private bool IsMouseOnButton()

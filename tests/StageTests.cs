@@ -84,6 +84,9 @@ public class StageTests
         Vector3 inside = World(level, start.X + 0.3f, start.Y + start.Height - 1.4f);
         ClickAt(inside);
         Assert.True(WaitUntil(() => Vector3.Distance(inside, Player.transform.position - new Vector3(0, 0.8f, 0)) < 0.001f, 2));
+        Play.Click(600, 712);                                   // on the skill slots: no walk
+        Play.Wait(0.5f);
+        Assert.True(Vector3.Distance(inside, Player.transform.position - new Vector3(0, 0.8f, 0)) < 0.001f);
 
         Vector3 far = World(level, next.X + next.Width - 1, next.Y + next.Height - 1);
         Assert.Contains(Enumerable.Range(0, 101).Select(step => inside + (far - inside) * (step / 100f)), point => NodeAt(level, point).Impassable);
