@@ -8,7 +8,7 @@ public class CharacterCreation : MenuWindow {
     #region Private Fields
     private string characterName;
     private PlayerClass selectedClass;
-    private PlayerClass[] classes;
+    private string[] classNames;
     #endregion
 
     #region Methods
@@ -16,7 +16,7 @@ public class CharacterCreation : MenuWindow {
         windowRect = new Rect(0, 0, Screen.width, Screen.height);
         characterName = string.Empty;
         selectedClass = PlayerClass.Reaper;
-        classes = new[] { PlayerClass.Reaper, PlayerClass.Assassin, PlayerClass.Guardian, PlayerClass.Purifier };
+        classNames = System.Enum.GetNames(typeof(PlayerClass));
     }
 
     public GUIStyle WindowStyle;
@@ -32,11 +32,9 @@ public class CharacterCreation : MenuWindow {
         GUI.Label(new Rect(Screen.width / 2 - 200, 120, 100, 24), "Name:");
         characterName = GUI.TextField(new Rect(Screen.width / 2 - 100, 120, 300, 24), characterName);
 
-        for (int i = 0; i < classes.Length; i++) {
-            PlayerData build = NetworkScript.GetBuild(classes[i]);
-            if (GUI.Button(new Rect(Screen.width / 2 - 250, 170 + i * 50, 150, 40), classes[i].ToString())) {
-                selectedClass = classes[i];
-            }
+        selectedClass = (PlayerClass)GUI.SelectionGrid(new Rect(Screen.width / 2 - 250, 170, 150, 200), (int)selectedClass, classNames, 1);
+        for (int i = 0; i < classNames.Length; i++) {
+            PlayerData build = NetworkScript.GetBuild((PlayerClass)i);
             GUI.Label(new Rect(Screen.width / 2 - 80, 170 + i * 50, 330, 40), "Str " + build.Str + "  Dex " + build.Dex
                 + "  Agi " + build.Agi + "  Vit " + build.Vit + "  Luk " + build.Luk);
         }
@@ -53,10 +51,6 @@ public class CharacterCreation : MenuWindow {
         if (GUI.Button(new Rect(Screen.width / 2 + 150, 460, 150, 35), "Back")) {
             base.gameObject.GetComponent<MenuEffectHandler>().ChangeScreenTo(ScreenChange.CharacterSelection);
         }
-    }
-
-    void Update() {
-
     }
     #endregion
 }

@@ -61,9 +61,5 @@ public class CharacterSelection : MenuWindow {
             base.gameObject.GetComponent<MenuEffectHandler>().ChangeScreenTo(ScreenChange.MainMenu);
         }
     }
-
-    void Update() {
-
-    }
     #endregion
 }
