@@ -191,8 +191,6 @@ namespace UnityEngine
                 LoadLevel(level);
             }
             Input.EndFrame();
-            Time.frameCount++;
-            Time.time += Time.deltaTime;
         }
 
         private static void MouseOver()
@@ -301,8 +299,6 @@ namespace UnityEngine
     public static class Time
     {
         public static readonly float deltaTime = 1f / 60f;
-        public static float time;
-        public static int frameCount;
     }
 
     public static class Debug

@@ -80,19 +80,12 @@ namespace UnityEngine
             return null;
         }
 
-        public Component[] GetComponents(Type type)
-        {
-            return components.FindAll(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray();
-        }
-
         /// <summary>Calls the named method on every script of this object.</summary>
         public void SendMessage(string methodName, SendMessageOptions options)
         {
             foreach (Component component in components.ToArray())
                 if (component is MonoBehaviour) Engine.Call(component, methodName);
         }
-
-        public void SendMessage(string methodName) { SendMessage(methodName, SendMessageOptions.RequireReceiver); }
 
         public static GameObject Find(string name)
         {

@@ -43,7 +43,7 @@ namespace UnityEngine
             typed = string.Empty;
         }
 
-        /// <summary>The engine's key names: "return", "enter" (keypad), "escape", "space", "a"...</summary>
+        /// <summary>The engine's key names: "return", "enter" (keypad), "escape", "a"...</summary>
         internal static KeyCode ParseKey(string name)
         {
             switch (name.ToLowerInvariant())
@@ -51,7 +51,6 @@ namespace UnityEngine
                 case "return": return KeyCode.Return;
                 case "enter": return KeyCode.KeypadEnter;
                 case "escape": return KeyCode.Escape;
-                case "space": return KeyCode.Space;
             }
             KeyCode key;
             if (Enum.TryParse(name, true, out key)) return key;
@@ -61,7 +60,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None, Return, KeypadEnter, Escape, Space,
+        None, Return, KeypadEnter, Escape,
         A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
     }
 }

@@ -92,8 +92,6 @@ namespace UnityEngine
             generator = new System.Random(newSeed);
         }
 
-        public static float value { get { return (float)generator.NextDouble(); } }
-
         /// <summary>Whole numbers from min up to, not including, max; min when max is not above it.</summary>
         public static int Range(int min, int max)
         {

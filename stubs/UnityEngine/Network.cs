@@ -11,7 +11,7 @@ namespace UnityEngine
 {
     public enum NetworkPeerType { Disconnected, Server, Client, Connecting }
 
-    public enum RPCMode { Server, Others, All, OthersBuffered, AllBuffered }
+    public enum RPCMode { Server, Others, All, OthersBuffered }
 
     public enum NetworkConnectionError { NoError, ConnectionFailed, CreateSocketOrThreadFailure }
 
@@ -78,8 +78,6 @@ namespace UnityEngine
         public static string natFacilitatorIP;
         public static int natFacilitatorPort;
 
-        public static NetworkPlayer[] connections { get { return NetworkLink.Players(); } }
-
         /// <summary>Listens on 127.0.0.1 only, whatever the caller's NAT settings.</summary>
         public static NetworkConnectionError InitializeServer(int connections, int listenPort, bool useNat)
         {
@@ -114,7 +112,7 @@ namespace UnityEngine
             int viewID = (player.id + 1) * 100000 + (++instantiateCounter);
             Message message = Message.Instantiate(player.id, original.name, viewID, position, rotation);
             GameObject made = Make(message, original);
-            Route(message, RPCMode.OthersBuffered, -1);
+            Route(message, RPCMode.OthersBuffered);
             return made;
         }
 
@@ -129,14 +127,14 @@ namespace UnityEngine
             });
         }
 
-        public static void RemoveRPCs(NetworkPlayer player, int group) { NetworkLink.RemoveBuffered(player.id, false); }
+        public static void RemoveRPCs(NetworkPlayer player, int group) { NetworkLink.RemoveBuffered(player.id); }
 
         /// <summary>Destroys that player's network-instantiated objects here and on the other peers.</summary>
         public static void DestroyPlayerObjects(NetworkPlayer player)
         {
             Message message = Message.DestroyObjectsOf(player.id);
             Run(message);
-            Route(message, RPCMode.Others, -1);
+            Route(message, RPCMode.Others);
         }
 
         internal static void Send(NetworkView view, string name, RPCMode mode, int target, object[] args)
@@ -148,17 +146,17 @@ namespace UnityEngine
                 else NetworkLink.SendTo(target, message);
                 return;
             }
-            if (mode == RPCMode.All || mode == RPCMode.AllBuffered || (mode == RPCMode.Server && peerType != NetworkPeerType.Client))
+            if (mode == RPCMode.All || (mode == RPCMode.Server && peerType != NetworkPeerType.Client))
                 Run(message);
-            Route(message, mode, -1);
+            Route(message, mode);
         }
 
         /// <summary>Hands a message to the link unless this peer is alone.</summary>
-        private static void Route(Message message, RPCMode mode, int target)
+        private static void Route(Message message, RPCMode mode)
         {
             if (peerType == NetworkPeerType.Server || peerType == NetworkPeerType.Client)
                 NetworkLink.Route(message, mode);
-            else if (mode == RPCMode.OthersBuffered || mode == RPCMode.AllBuffered)
+            else if (mode == RPCMode.OthersBuffered)
                 NetworkLink.Keep(message);
         }
 

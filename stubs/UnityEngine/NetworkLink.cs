@@ -113,11 +113,6 @@ namespace UnityEngine
         private static int generation;
         internal static int maxConnections;
 
-        internal static NetworkPlayer[] Players()
-        {
-            lock (peers) return peers.ConvertAll(p => new NetworkPlayer(p.Id)).ToArray();
-        }
-
         internal static bool Listen(int connections, int port)
         {
             Close();
@@ -203,7 +198,7 @@ namespace UnityEngine
 
         internal static void Keep(Message message) { buffered.Add(message); }
 
-        internal static void RemoveBuffered(int player, bool unused) { buffered.RemoveAll(m => m.Sender == player); }
+        internal static void RemoveBuffered(int player) { buffered.RemoveAll(m => m.Sender == player); }
 
         internal static void SendTo(int target, Message message)
         {
@@ -223,7 +218,7 @@ namespace UnityEngine
                 return;
             }
             if (mode == RPCMode.Server) return;
-            if (mode == RPCMode.OthersBuffered || mode == RPCMode.AllBuffered) buffered.Add(message);
+            if (mode == RPCMode.OthersBuffered) buffered.Add(message);
             foreach (Peer peer in Snapshot()) Write(peer, message);
         }
 
@@ -281,7 +276,7 @@ namespace UnityEngine
             }
             Network.Run(message);
             if (message.Mode == RPCMode.Server) return;
-            if (message.Mode == RPCMode.OthersBuffered || message.Mode == RPCMode.AllBuffered || message.Kind == MessageKind.Instantiate)
+            if (message.Mode == RPCMode.OthersBuffered || message.Kind == MessageKind.Instantiate)
                 buffered.Add(message);
             foreach (Peer peer in Snapshot()) if (peer != from) Write(peer, message);
         }

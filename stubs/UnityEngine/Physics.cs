@@ -19,7 +19,6 @@ namespace UnityEngine
     {
         public Vector3 point;
         public Collider collider;
-        public float distance;
     }
 
     public class Collider : Component
@@ -70,7 +69,7 @@ namespace UnityEngine
                     if (Meets(ray, box, out along) && along <= nearest)
                     {
                         nearest = along;
-                        hitInfo = new RaycastHit { collider = box, distance = along, point = ray.origin + ray.direction * along };
+                        hitInfo = new RaycastHit { collider = box, point = ray.origin + ray.direction * along };
                     }
                 }
             }
