@@ -108,16 +108,7 @@ public class MenuTests
             WriteHost(folder, 1, "Open", 2, running);
             WriteHost(folder, 2, "Full", 4, running);
             WriteHost(folder, 3, "Gone", 1, int.MaxValue);
-            Play.Click(640, 390);
-            Play.Wait(1);
-            Play.Click(460, 425);
-            Play.Wait(1);
-            Play.Click(690, 132);
-            Play.Type("Ayla");
-            Play.Click(865, 425);
-            Play.Wait(1);
-            Play.Click(865, 425);   // Play
-            Play.Wait(1);
+            Play.ToServerList("Ayla", "Reaper");
             Play.Click(327, 455);   // Refresh
             Play.Wait(0.6f);
             string list = Play.Screen();

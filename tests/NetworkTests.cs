@@ -17,16 +17,7 @@ public class NetworkTests
     public void HostingNeedsANameThenStartsStage1()
     {
         Play.Start();
-        Play.Click(640, 390);
-        Play.Wait(1);
-        Play.Click(460, 425);
-        Play.Wait(1);
-        Play.Click(690, 132);
-        Play.Type("Ayla");
-        Play.Click(865, 425);
-        Play.Wait(1);
-        Play.Click(865, 425);
-        Play.Wait(1);
+        Play.ToServerList("Ayla", "Reaper");
         Play.Click(640, 455);       // Start New Server
         Play.Wait(1);
         Play.Click(865, 285);       // Start Server, with no name

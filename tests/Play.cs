@@ -48,6 +48,18 @@ public static class Play
     public static void Host(string name, string className)
     {
         Start();
+        ToServerList(name, className);
+        Click(640, 455);            // Start New Server
+        Wait(1);
+        Click(690, 172);            // server name field
+        Type("Duo");
+        Click(865, 285);            // Start Server
+        Wait(0.5f);
+    }
+
+    /// <summary>From the title screen, a character of that class, on to the server list.</summary>
+    public static void ToServerList(string name, string className)
+    {
         Click(640, 390);            // Start Game
         Wait(1);
         Click(460, 425);            // Create Character
@@ -59,12 +71,6 @@ public static class Play
         Wait(1);
         Click(865, 425);            // Play
         Wait(1);
-        Click(640, 455);            // Start New Server
-        Wait(1);
-        Click(690, 172);            // server name field
-        Type("Duo");
-        Click(865, 285);            // Start Server
-        Wait(0.5f);
     }
 
     private static float ClassButtonY(string className)
