@@ -138,7 +138,7 @@ public class QuestHandler : MonoBehaviour {
 		quests.Add(QuestName.NoesAll,noesAll);
 		
 		Quest carpsss = new Quest("Iron Out the Scions",400,QuestImportance.Optional);
-		carpsss.AddObjective(EnemyName.Scioncrab,25,"Scorpcrabs defeated");
+		carpsss.AddObjective(EnemyName.Scioncrab,25,"Scioncrabs defeated");
 		quests.Add(QuestName.Carpsss,carpsss);
 		
 		Quest scorpBoss = new Quest("Fresh... meat?",425,QuestImportance.Primary);

@@ -123,6 +123,7 @@ public class StageTests
         Play.Wait(0.5f);
         Assert.Contains("label \"Entering Stage 2\"", Play.Screen());
         Assert.Contains("label \"The Scorpbutcher defeated 0/1\"", Play.Screen());
+        Assert.Contains("label \"Scioncrabs defeated 0/25\"", Play.Screen());
 
         ClickAt(Exits(ChangeLevelDestination.End).Single(e => e.LevelIndex == 0).transform.position);
         Assert.True(WaitUntil(() => Player.GetComponent<CharacterControllerScript>().CurrentLevelID == 0, 2));
