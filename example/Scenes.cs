@@ -3,8 +3,9 @@ using UnityEngine;
 
 /// <summary>
 /// The two scenes and the prefabs of scene 1, made in code as the engine would load them from its
-/// scene files (see shared/scenes.md). Everything is made in the same order on every run and every
-/// peer, since the network view ids follow the order of creation.
+/// scene files: the objects, components and field values the scripts look up by name. Everything
+/// is made in the same order on every run and every peer, since the network view ids follow the
+/// order of creation.
 /// </summary>
 public static class Scenes
 {

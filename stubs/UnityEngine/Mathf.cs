@@ -74,11 +74,12 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>One seedable generator shared by the whole program, so runs repeat.</summary>
+    /// <summary>One generator shared by the whole program, seeded differently at each start as the
+    /// engine does; InitState gives a run that repeats.</summary>
     public static class Random
     {
-        private static int currentSeed = 1;
-        private static System.Random generator = new System.Random(1);
+        private static int currentSeed = System.Environment.TickCount;
+        private static System.Random generator = new System.Random(currentSeed);
 
         public static int seed
         {
