@@ -147,6 +147,7 @@ public class GameUserInterface : MonoBehaviour {
     #endregion
 
     private GameObject skillTarget;
+    private bool skillChargeEnded;
     private bool levelUpActive;
 
     #region Target Selection Stuff
@@ -960,13 +961,14 @@ public class GameUserInterface : MonoBehaviour {
             // focus on skill target first so that skill target doesn't get reset every frame
 
             if (Input.GetMouseButtonDown(1) && !PlayerHandler.PlayerClassSkill.IsOnCooldown && PlayerHandler.PlayerClassSkill.RequiresTarget) {
+                skillChargeEnded = false;
                 if (skillTarget == null) {
                     skillTarget = PlayerHandler.PlayerClassSkill.AcquireTarget();
                 }
             }
 
-            // Release executes immediately when off cooldown; a targeted skill without a target
-            // only shows a notice.
+            // Release executes immediately when off cooldown; a targeted skill whose press found
+            // no target only shows a notice, and a charge that already ended says nothing more.
             if (Input.GetMouseButtonUp(1)) {
 
                 //If no cooldown
@@ -974,7 +976,7 @@ public class GameUserInterface : MonoBehaviour {
                     //And it has a target or doesn't need one
                     if (skillTarget != null || !PlayerHandler.PlayerClassSkill.RequiresTarget) {
                         PlayerHandler.PlayerClassSkill.Execute(LumiaCore.Player, skillTarget);
-                    } else {
+                    } else if (!skillChargeEnded) {
                         NotifyMessage("You don't have a target.");
                     }
                 }
@@ -990,7 +992,7 @@ public class GameUserInterface : MonoBehaviour {
                     if (skillTarget != null || !PlayerHandler.PlayerClassSkill.RequiresTarget) {
                         //you indeed charge up the skill, if the skill animation is over
                         bool skillUsed = PlayerHandler.PlayerClassSkill.ChargeUp(LumiaCore.Player, skillTarget);
-                        if (skillUsed) { skillTarget = null; }
+                        if (skillUsed) { skillTarget = null; skillChargeEnded = true; }
                     }
                 } else {
                     NotifyMessage("Skill is not ready yet.");

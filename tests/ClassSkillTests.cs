@@ -67,8 +67,8 @@ public class ClassSkillTests
         GameObject far = BlubbAt(0, 13, 1);
         Vector2 farPoint = ScreenPoint(far);
         Play.RightDown(farPoint.x, farPoint.y);
-        Assert.Contains("\"Target is too far away.\"", Play.Screen());
         Play.RightUp();
+        Assert.Contains("\"Target is too far away.\"", Play.Screen());
 
         GameObject near = BlubbAt(0, 2);
         Vector3 from = player.transform.position;
