@@ -184,6 +184,16 @@ public class CharacterControllerScript : MonoBehaviour {
 		animation.CrossFade(animationName);
 	}
 	
+	// A joiner receives buffered instantiations and live calls before any Start has run, so the
+	// lists and the character's place in lumia core are made when the object is.
+	void Awake () {
+		attackList = new List<Attack>();
+		skillList = new List<Attack>();
+		
+		//load itself to lumia core
+		LumiaCore.AddCharacter(gameObject);
+	}
+	
 	// Use this for initialization
 	void Start () {
 		//randomize start idling position of charactr
@@ -206,15 +216,9 @@ public class CharacterControllerScript : MonoBehaviour {
 		
 		moveState = CharacterMoveState.Idle;
 		
-		attackList = new List<Attack>();
-		skillList = new List<Attack>();
-		
 		storedAttackSpeed = 0;
 		attackTimer = 0;
 		delayLeft = 0;
-		
-		//load itself to lumia core
-		LumiaCore.AddCharacter(gameObject);
 		
 		skillTimer = 0;
 		allowedToAddSkill = true;

@@ -75,12 +75,17 @@ public class LumiaCore : MonoBehaviour
 
 	/// <summary>
 	/// The CharacterID is the index in the character list; it matches across peers because
-	/// characters start in the same order everywhere.
+	/// characters are made in the same order everywhere. Destroyed characters (a leaver's), which a
+	/// later joiner never sees, are dropped and the rest renumbered first.
 	/// </summary>
 	public static void AddCharacter(GameObject character)
 	{
+		characterList.RemoveAll(kept => kept == null);
 		characterList.Add(character);
-		character.GetComponent<CharacterControllerScript>().CharacterID = characterList.Count - 1;
+		for (int i = 0; i < characterList.Count; i++)
+		{
+			characterList[i].GetComponent<CharacterControllerScript>().CharacterID = i;
+		}
 	}
 
 	public static GameObject GetCharacter(int characterID)

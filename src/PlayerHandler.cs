@@ -255,7 +255,7 @@ public class PlayerHandler : MonoBehaviour
         Vector3 levelSpawnPosition = LevelHandler.GetLevel(LumiaCore.Player.GetComponent<CharacterControllerScript>().CurrentLevelID).PlayerSpawnPosition;
 
         // The player respawns at the current stage's spawn point and keeps the current height.
-        LumiaCore.Player.transform.position = new Vector3(levelSpawnPosition.x, LumiaCore.Player.transform.position.y, levelSpawnPosition.z);
+        LumiaCore.Player.GetComponent<CharacterControllerScript>().TeleportToTargetLocation(new Vector3(levelSpawnPosition.x, LumiaCore.Player.transform.position.y, levelSpawnPosition.z), LumiaCore.Player.GetComponent<CharacterControllerScript>().CurrentLevelID);
         GameObject.Find("Main Camera").GetComponent<CameraScript>().Activate(LumiaCore.Player);
         EffectHandler.GenerateParticleEffect(ParticleEffectName.LevelUpEffect2, LumiaCore.Player.transform.position);
 
@@ -302,7 +302,7 @@ public class PlayerHandler : MonoBehaviour
                     EffectHandler.GenerateParticleEffect(ParticleEffectName.DeathEffect, LumiaCore.Player.transform.position);
                     // The dead body is moved far off-map rather than destroyed; Respawn moves it
                     // back.
-                    LumiaCore.Player.transform.position = new Vector3(-500, LumiaCore.Player.transform.position.y, -500);
+                    LumiaCore.Player.GetComponent<CharacterControllerScript>().TeleportToTargetLocation(new Vector3(-500, LumiaCore.Player.transform.position.y, -500), LumiaCore.Player.GetComponent<CharacterControllerScript>().CurrentLevelID);
                     GameObject.Find("Main Camera").GetComponent<CameraScript>().Deactivate();
                     LumiaCore.Player.GetComponent<CharacterControllerScript>().Stop();
                 }

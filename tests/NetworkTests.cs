@@ -181,6 +181,68 @@ public class NetworkTests
         }
     }
 
+    /// <summary>
+    /// A player who joins while the host fights gets the hits and moves of the fight together with
+    /// the characters they are for, and logs no error.
+    /// </summary>
+    [Fact]
+    public void APlayerWhoJoinsDuringAFightLogsNoError()
+    {
+        Play.Host("Ayla", "Reaper");
+        Play.Wait(1.5f);
+        GameObject foe = InSight(EnemyName.Blubb);
+        foe.GetComponent<StatHolder>().HP = 100000;
+        Vector3 point = Camera.main.WorldToScreenPoint(foe.transform.position + Vector3.up);
+        Play.Click(point.x, Screen.height - point.y);
+        // Half a second of the fight at a time, so it comes in the same breath as the buffered past.
+        using (Peer bren = new Peer(Environment.GetEnvironmentVariable("MASTER_SERVER_DIR"), () => { Play.Wait(0.5f); Thread.Sleep(50); }))
+        {
+            bren.Send(ToServerList("Bren", 290));
+            bren.Refresh("Duo");
+            bren.Send("click 952 455");
+            bren.WaitFor("label \"Ayla\"");
+            Assert.True(foe.GetComponent<StatHolder>().CurrentHP < foe.GetComponent<StatHolder>().HP);
+            Assert.DoesNotContain("Exception", bren.Errors);
+        }
+    }
+
+    /// <summary>
+    /// Bren joins and quits; Cora, who joins next, never saw him, yet she and the host number the
+    /// characters alike: the host's deadly hit takes her down on her own screen. Her body leaves
+    /// and comes back to the spawn on the host as on her screen.
+    /// </summary>
+    [Fact]
+    public void ALeaversCharacterIsDroppedAndATakenDownJoinerComesBackAtTheSpawn()
+    {
+        Play.Host("Ayla", "Assassin");
+        using (Peer bren = new Peer(Environment.GetEnvironmentVariable("MASTER_SERVER_DIR"), Pump))
+        {
+            bren.Send(ToServerList("Bren", 290));
+            bren.Refresh("Duo");
+            bren.Send("click 952 455");
+            PumpUntil(() => LumiaCore.PlayerList.Count == 2);
+            bren.Send("key escape", "wait 0.2", "click 640 292");
+            PumpUntil(() => LumiaCore.PlayerList.Count == 1);
+        }
+        using (Peer cora = new Peer(Environment.GetEnvironmentVariable("MASTER_SERVER_DIR"), Pump))
+        {
+            cora.Send(ToServerList("Cora", 340));
+            cora.Refresh("Duo");
+            cora.Send("click 952 455");
+            PumpUntil(() => LumiaCore.PlayerList.Count == 2);
+            GameObject body = LumiaCore.PlayerList[1];
+            cora.WaitFor("label \"Ayla\"");
+            CombatHandler.ResolveAttack(1000000, DamageType.Physical, LumiaCore.EnemyList[0], body, CombatFlag.AlwaysHits);
+            cora.WaitFor("label \"Cora was taken down.\"");
+            PumpUntil(() => body.transform.position.x == -500);
+            Vector3 spawn = LevelHandler.GetLevel(0).PlayerSpawnPosition;
+            PumpUntil(() => body.transform.position.x == spawn.x && body.transform.position.z == spawn.z);
+            Play.Wait(1);
+            Assert.Equal(body.GetComponent<StatHolder>().HP, body.GetComponent<StatHolder>().CurrentHP);
+            Assert.DoesNotContain("Exception", cora.Errors);
+        }
+    }
+
     /// <summary>An enemy of that kind near the local player (so its AI runs) that the mouse can point at.</summary>
     private static GameObject InSight(EnemyName kind)
     {
