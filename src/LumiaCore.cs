@@ -74,6 +74,19 @@ public class LumiaCore : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Only the server hears of a leave (RemovePlayer); on the other programs the leaver's copy is
+	/// just destroyed, so destroyed players leave the list here, before any script draws it.
+	/// </summary>
+	void Update()
+	{
+		for (int index; (index = PlayerList.FindIndex(kept => kept == null)) >= 0; )
+		{
+			PlayerList.RemoveAt(index);
+			playerOwners.RemoveAt(index);
+		}
+	}
+
+	/// <summary>
 	/// The CharacterID is the index in the character list; it matches across peers because
 	/// characters are made in the same order everywhere. Destroyed characters (a leaver's), which a
 	/// later joiner never sees, are dropped and the rest renumbered first.

@@ -207,39 +207,49 @@ public class NetworkTests
     }
 
     /// <summary>
-    /// Bren joins and quits; Cora, who joins next, never saw him, yet she and the host number the
-    /// characters alike: the host's deadly hit takes her down on her own screen. Her body leaves
-    /// and comes back to the spawn on the host as on her screen.
+    /// Bren joins and quits while Dora looks on; Cora, who joins next, never saw him, yet she, Dora
+    /// and the host number the characters alike: the host's deadly hit takes her down on her own
+    /// screen. Her body leaves and comes back to the spawn on the host as on her screen.
     /// </summary>
     [Fact]
     public void ALeaversCharacterIsDroppedAndATakenDownJoinerComesBackAtTheSpawn()
     {
         Play.Host("Ayla", "Assassin");
-        using (Peer bren = new Peer(Environment.GetEnvironmentVariable("MASTER_SERVER_DIR"), Pump))
+        using (Peer dora = new Peer(Environment.GetEnvironmentVariable("MASTER_SERVER_DIR"), Pump))
         {
-            bren.Send(ToServerList("Bren", 290));
-            bren.Refresh("Duo");
-            bren.Send("click 952 455");
+            dora.Send(ToServerList("Dora", 240));
+            dora.Refresh("Duo");
+            dora.Send("click 952 455");
             PumpUntil(() => LumiaCore.PlayerList.Count == 2);
-            bren.Send("key escape", "wait 0.2", "click 640 292");
-            PumpUntil(() => LumiaCore.PlayerList.Count == 1);
-        }
-        using (Peer cora = new Peer(Environment.GetEnvironmentVariable("MASTER_SERVER_DIR"), Pump))
-        {
-            cora.Send(ToServerList("Cora", 340));
-            cora.Refresh("Duo");
-            cora.Send("click 952 455");
-            PumpUntil(() => LumiaCore.PlayerList.Count == 2);
-            GameObject body = LumiaCore.PlayerList[1];
-            cora.WaitFor("label \"Ayla\"");
-            CombatHandler.ResolveAttack(1000000, DamageType.Physical, LumiaCore.EnemyList[0], body, CombatFlag.AlwaysHits);
-            cora.WaitFor("label \"Cora was taken down.\"");
-            PumpUntil(() => body.transform.position.x == -500);
-            Vector3 spawn = LevelHandler.GetLevel(0).PlayerSpawnPosition;
-            PumpUntil(() => body.transform.position.x == spawn.x && body.transform.position.z == spawn.z);
-            Play.Wait(1);
-            Assert.Equal(body.GetComponent<StatHolder>().HP, body.GetComponent<StatHolder>().CurrentHP);
-            Assert.DoesNotContain("Exception", cora.Errors);
+            using (Peer bren = new Peer(Environment.GetEnvironmentVariable("MASTER_SERVER_DIR"), Pump))
+            {
+                bren.Send(ToServerList("Bren", 290));
+                bren.Refresh("Duo");
+                bren.Send("click 952 455");
+                PumpUntil(() => LumiaCore.PlayerList.Count == 3);
+                dora.WaitFor("label \"Bren\"");
+                bren.Send("key escape", "wait 0.2", "click 640 292");
+                PumpUntil(() => LumiaCore.PlayerList.Count == 2);
+            }
+            using (Peer cora = new Peer(Environment.GetEnvironmentVariable("MASTER_SERVER_DIR"), Pump))
+            {
+                cora.Send(ToServerList("Cora", 340));
+                cora.Refresh("Duo");
+                cora.Send("click 952 455");
+                PumpUntil(() => LumiaCore.PlayerList.Count == 3);
+                GameObject body = LumiaCore.PlayerList[2];
+                cora.WaitFor("label \"Ayla\"");
+                CombatHandler.ResolveAttack(1000000, DamageType.Physical, LumiaCore.EnemyList[0], body, CombatFlag.AlwaysHits);
+                cora.WaitFor("label \"Cora was taken down.\"");
+                dora.WaitFor("label \"Cora was taken down.\"");
+                PumpUntil(() => body.transform.position.x == -500);
+                Vector3 spawn = LevelHandler.GetLevel(0).PlayerSpawnPosition;
+                PumpUntil(() => body.transform.position.x == spawn.x && body.transform.position.z == spawn.z);
+                Play.Wait(1);
+                Assert.Equal(body.GetComponent<StatHolder>().HP, body.GetComponent<StatHolder>().CurrentHP);
+                Assert.DoesNotContain("Exception", cora.Errors);
+                Assert.DoesNotContain("Exception", dora.Errors);
+            }
         }
     }
 
