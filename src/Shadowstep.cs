@@ -62,7 +62,7 @@ public class Shadowstep : ClassSkill
             // attacker left from.
             EffectHandler.GenerateParticleEffect(ParticleEffectName.ShadowstepEffect, attacker.transform.position);
             EffectHandler.GenerateParticleEffect(ParticleEffectName.ShadowstepEffect, newPosition);
-            attacker.transform.position = newPosition;
+            attacker.GetComponent<CharacterControllerScript>().TeleportToTargetLocation(newPosition, attacker.GetComponent<CharacterControllerScript>().CurrentLevelID);
             attacker.transform.LookAt(defender.transform);
             // Stops the controller so it does not keep walking toward its previous destination
             // from the new spot.

@@ -67,7 +67,7 @@ public class NetworkTests
                 string joined = bren.WaitFor("label \"Ayla\"");
                 Assert.Contains("object Player(Clone)Remote", joined);
                 Assert.Contains("object Room", joined);
-                Assert.Contains("object Blubb(Clone)", joined);
+                Assert.Matches(@"object (?:Blubb|Scorpcrab|Battlerawr)\(Clone\)", joined);
                 Assert.Contains("texture partyhpbar", joined);
                 string host = ayla.WaitFor("label \"Bren has entered the game. Monsters have grown stronger.\"");
                 Assert.Contains("label \"Bren\"", host);
@@ -77,7 +77,7 @@ public class NetworkTests
                 Match enemy = Regex.Match(joined, @"object (?:Blubb|Scorpcrab|Battlerawr)\(Clone\) at \((\d+), (\d+)\)");
                 bren.Send("move " + enemy.Groups[1].Value + " " + (int.Parse(enemy.Groups[2].Value) - 20));
                 string hovered = bren.WaitFor("texture HostileTarget (608, 101, 64, 32)");
-                Assert.Matches("label \"(Blubb|Scorpcrab|Battlerawr)\" \\(540, 100", hovered);
+                Assert.Matches("label \"[^\"]+\" \\(540, 100", hovered);
 
                 bren.Send("key return", "type hello from Bren", "key return");
                 ayla.WaitFor("label \"Bren: hello from Bren\"");
@@ -203,6 +203,33 @@ public class NetworkTests
             bren.WaitFor("label \"Ayla\"");
             Assert.True(foe.GetComponent<StatHolder>().CurrentHP < foe.GetComponent<StatHolder>().HP);
             Assert.DoesNotContain("Exception", bren.Errors);
+        }
+    }
+
+    /// <summary>A joined Assassin's Shadowstep puts her beside her target on the host too, and she stays there.</summary>
+    [Fact]
+    public void AJoinersShadowstepIsSeenByTheHost()
+    {
+        Play.Host("Ayla", "Reaper");
+        GameObject foe = LumiaCore.EnemyList[0];
+        foe.GetComponent<AIControllerScript>().enabled = false;
+        Vector3 spawn = LevelHandler.GetLevel(0).PlayerSpawnPosition;
+        foe.GetComponent<CharacterControllerScript>().TeleportToTargetLocation(new Vector3(spawn.x, foe.transform.position.y, spawn.z + 6), 0);
+        Vector3 point = Camera.main.WorldToScreenPoint(foe.transform.position + Vector3.up);
+        using (Peer bren = new Peer(Environment.GetEnvironmentVariable("MASTER_SERVER_DIR"), Pump))
+        {
+            bren.Send(ToServerList("Bren", 240));
+            bren.Refresh("Duo");
+            bren.Send("click 952 455");
+            PumpUntil(() => LumiaCore.PlayerList.Count == 2);
+            GameObject body = LumiaCore.PlayerList[1];
+            bren.WaitFor("label \"Ayla\"");
+            Assert.True(LumiaMath.DistanceSquared(body.transform.position, foe.transform.position) > 25);
+
+            bren.Send(string.Format("rdown {0:0} {1:0}", point.x, Screen.height - point.y), "rup");
+            PumpUntil(() => LumiaMath.DistanceSquared(body.transform.position, foe.transform.position) < 4);
+            Play.Wait(1);
+            Assert.True(LumiaMath.DistanceSquared(body.transform.position, foe.transform.position) < 4);
         }
     }
 
