@@ -117,9 +117,7 @@ public class NetworkTests
 
         using (Peer bren = new Peer(Environment.GetEnvironmentVariable("MASTER_SERVER_DIR"), Pump))
         {
-            bren.Send(ToServerList("Bren", 290));
-            bren.Refresh("Duo");
-            bren.Send("click 952 455");
+            bren.Join("Bren", 290);
             bren.WaitFor("label \"Ayla\"");
             string joined = bren.WaitFor("label \"Blubbs defeated 1/10\"");
             Assert.DoesNotContain("texture ExpBar (185, 616, 0, 16)", joined);
@@ -157,9 +155,7 @@ public class NetworkTests
 
         using (Peer bren = new Peer(Environment.GetEnvironmentVariable("MASTER_SERVER_DIR"), Pump))
         {
-            bren.Send(ToServerList("Bren", 290));
-            bren.Refresh("Duo");
-            bren.Send("click 952 455");
+            bren.Join("Bren", 290);
             PumpUntil(() => GameObject.Find("Flash(Clone)") != null);
             bren.WaitFor("label \"Entering Stage 2\"");
             bren.WaitFor(preyOnScreen);
@@ -197,9 +193,7 @@ public class NetworkTests
         // Half a second of the fight at a time, so it comes in the same breath as the buffered past.
         using (Peer bren = new Peer(Environment.GetEnvironmentVariable("MASTER_SERVER_DIR"), () => { Play.Wait(0.5f); Thread.Sleep(50); }))
         {
-            bren.Send(ToServerList("Bren", 290));
-            bren.Refresh("Duo");
-            bren.Send("click 952 455");
+            bren.Join("Bren", 290);
             bren.WaitFor("label \"Ayla\"");
             Assert.True(foe.GetComponent<StatHolder>().CurrentHP < foe.GetComponent<StatHolder>().HP);
             Assert.DoesNotContain("Exception", bren.Errors);
@@ -218,9 +212,7 @@ public class NetworkTests
         Vector3 point = Camera.main.WorldToScreenPoint(foe.transform.position + Vector3.up);
         using (Peer bren = new Peer(Environment.GetEnvironmentVariable("MASTER_SERVER_DIR"), Pump))
         {
-            bren.Send(ToServerList("Bren", 240));
-            bren.Refresh("Duo");
-            bren.Send("click 952 455");
+            bren.Join("Bren", 240);
             PumpUntil(() => LumiaCore.PlayerList.Count == 2);
             GameObject body = LumiaCore.PlayerList[1];
             bren.WaitFor("label \"Ayla\"");
@@ -244,15 +236,11 @@ public class NetworkTests
         Play.Host("Ayla", "Assassin");
         using (Peer dora = new Peer(Environment.GetEnvironmentVariable("MASTER_SERVER_DIR"), Pump))
         {
-            dora.Send(ToServerList("Dora", 240));
-            dora.Refresh("Duo");
-            dora.Send("click 952 455");
+            dora.Join("Dora", 240);
             PumpUntil(() => LumiaCore.PlayerList.Count == 2);
             using (Peer bren = new Peer(Environment.GetEnvironmentVariable("MASTER_SERVER_DIR"), Pump))
             {
-                bren.Send(ToServerList("Bren", 290));
-                bren.Refresh("Duo");
-                bren.Send("click 952 455");
+                bren.Join("Bren", 290);
                 PumpUntil(() => LumiaCore.PlayerList.Count == 3);
                 dora.WaitFor("label \"Bren\"");
                 bren.Send("key escape", "wait 0.2", "click 640 292");
@@ -260,9 +248,7 @@ public class NetworkTests
             }
             using (Peer cora = new Peer(Environment.GetEnvironmentVariable("MASTER_SERVER_DIR"), Pump))
             {
-                cora.Send(ToServerList("Cora", 340));
-                cora.Refresh("Duo");
-                cora.Send("click 952 455");
+                cora.Join("Cora", 340);
                 PumpUntil(() => LumiaCore.PlayerList.Count == 3);
                 GameObject body = LumiaCore.PlayerList[2];
                 cora.WaitFor("label \"Ayla\"");
@@ -404,6 +390,14 @@ public class NetworkTests
                 if (screen.Contains("button \"" + hostName + " (selected)\"")) return screen;
                 Assert.True(time.Elapsed.TotalSeconds < 15, "no " + hostName + " listed:\n" + screen);
             }
+        }
+
+        /// <summary>From the title screen, a character of that class joins the game "Duo".</summary>
+        public void Join(string name, int classButtonY)
+        {
+            Send(ToServerList(name, classButtonY));
+            Refresh("Duo");
+            Send("click 952 455");
         }
 
         public void Dispose()
