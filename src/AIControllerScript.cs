@@ -23,6 +23,7 @@ public class AIControllerScript : MonoBehaviour
 	private AggroLevel aggroLevel;
 	private bool movingToDestination;
 	private Vector3 targetPosition;
+	private PathNode currentPathNode;
 	
 	private float aggroUpdateTimer;
 	private float aggroUpdateInterval;
@@ -135,12 +136,12 @@ public class AIControllerScript : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Chasing starts only when the roll beats interestInPlayersActions. With the default 0.94 that
-	/// is about a 6% chance per call.
+	/// An idle enemy starts chasing only when the roll beats interestInPlayersActions. With the
+	/// default 0.94 that is about a 6% chance per call.
 	/// </summary>
 	public void SignalStartChasing(GameObject target)
 	{
-		if (statholder.Alive && Random.Range(0.0f, 1.0f) > interestInPlayersActions)
+		if (statholder.Alive && aiState == AIState.Idle && Random.Range(0.0f, 1.0f) > interestInPlayersActions)
 		{
 			aiState = AIState.Chasing;
 			aggroLevel = AggroLevel.Annoyed;
@@ -172,9 +173,9 @@ public class AIControllerScript : MonoBehaviour
 			
 			int RoomID = room.GetComponent<Room>().RoomID;
 			
-			if (enemies != null)
+			if (enemies != null && enemies.Count > 0)
 			{
-				int idx = Random.Range(0, enemies.Count - 1);
+				int idx = Random.Range(0, enemies.Count);
 				if (enemies[idx] != null && !enemies[idx].GetComponent<AIControllerScript>().Active) 
 				{
 					if (!friendFound)
@@ -263,9 +264,10 @@ public class AIControllerScript : MonoBehaviour
 				}
 				
 				// Speed by aggro level: Neutral 0.5–0.55, Annoyed 0.8–0.85, Hostile 1.0.
+				aggroUpdateTimer += Time.deltaTime;
 				if (aggroUpdateTimer > aggroUpdateInterval)
 				{
-				
+					aggroUpdateTimer = 0;
 					switch(aggroLevel)
 					{
 					case AggroLevel.Neutral:
@@ -288,6 +290,7 @@ public class AIControllerScript : MonoBehaviour
 					// Players are polled every startChasingInterval (0.1 s), not every frame. Each
 					// player in range also makes every enemy sharing groupID roll to chase.
 					startChasingTimer += Time.deltaTime;
+					stopChasingUpdateTimer = 0;
 					aggroLevel = AggroLevel.Neutral;
 						
 						if (startChasingTimer > startChasingInterval)
@@ -476,8 +479,9 @@ public class AIControllerScript : MonoBehaviour
 								retreated = true;
 								fleeingType = FleeingType.Retreated;
 								targetPosition = new Vector3(0, 0, 0);
+								aiState = AIState.Idle;
 								
-								SignalStartChasing(playerList[Random.Range(0, playerList.Count - 1)]);
+								SignalStartChasing(playerList[Random.Range(0, playerList.Count)]);
 								
 								int groupID = closestFriend.GetComponent<AIControllerScript>().groupID;
 								List<GameObject> group = EnemyHandler.GetEnemyGroup(groupID);
@@ -497,7 +501,6 @@ public class AIControllerScript : MonoBehaviour
 						// Wanders to random nodes in adjacent rooms for fleeUpdateInterval (6 s),
 						// then settles into Idle and Neutral, marked as retreated.
 						case FleeingType.RunAway:
-							PathNode currentPathNode = new PathNode();
 							fleeUpdateTimer += Time.deltaTime;
 							
 							if (fleeUpdateTimer > fleeUpdateInterval)

@@ -122,12 +122,11 @@ public class CharacterControllerScript : MonoBehaviour {
 		// queue last emptied.
 		if(skillList.Count == 0) {
 			totalDelay = 0;
+			skillTimer = 0;
 		}
 		
 		skillList.Add(attack);
 		
-		// Adding a skill restarts the timer of the skill currently at the head of the queue.
-		skillTimer = 0;
 		totalDelay += attack.Delay;
 	}
 	
@@ -353,6 +352,7 @@ public class CharacterControllerScript : MonoBehaviour {
 		attackList.Clear();
 		skillList.Clear();
 		skillTimer = 0;
+		skillInProgress = false;
 		queryingServer = false;
 		
 		gameObject.transform.LookAt(positionToMoveTo);
@@ -383,6 +383,7 @@ public class CharacterControllerScript : MonoBehaviour {
 		
 		attackList.Clear();
 		skillList.Clear();
+		skillInProgress = false;
 	}
 	
 	[RPC]

@@ -195,6 +195,7 @@ public class CombatHandler : MonoBehaviour {
 		if(combatFlagsIndicateSoulLink && defender.GetComponent<CharacterControllerScript>().SoulLinkData != null)
 		{
 			CombatFlag[] newCombatFlags = new CombatFlag[specialCombatFlags.Length + 1];
+			specialCombatFlags.CopyTo(newCombatFlags, 0);
 			newCombatFlags[newCombatFlags.Length - 1] = CombatFlag.NotSoulLinkable;
 
 			float transferAmount = defender.GetComponent<CharacterControllerScript>().SoulLinkData.PercentageToTransfer * damageToDeal;

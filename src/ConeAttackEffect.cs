@@ -48,6 +48,9 @@ public class ConeAttackEffect : AttackEffect
 			{
 				Vector2 direction = enemyPosition - attackerPosition;
 				float enemyAngle = Mathf.Atan2(direction.y, direction.x);
+				// Wrapped to within pi of the facing, so a cone across the negative x axis is whole.
+				if(enemyAngle - attackerFaceAngle > Mathf.PI) enemyAngle -= 2 * Mathf.PI;
+				if(attackerFaceAngle - enemyAngle > Mathf.PI) enemyAngle += 2 * Mathf.PI;
 				
 				if(enemyAngle > attackerFaceAngle - (angle * .5f) && enemyAngle < attackerFaceAngle + (angle * .5f))
 				{

@@ -87,10 +87,10 @@ public class Door {
 			DistanceToCorner = room.Width - X - 1;
 			break;
 		case FaceDirection.Left:
-			DistanceToCorner = room.Height - Y - 1;
+			DistanceToCorner = Y;
 			break;
 		case FaceDirection.Right:
-			DistanceToCorner = Y;
+			DistanceToCorner = room.Height - Y - 1;
 			break;
 		}
 	}

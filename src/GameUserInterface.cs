@@ -976,6 +976,7 @@ public class GameUserInterface : MonoBehaviour {
                     //And it has a target or doesn't need one
                     if (skillTarget != null || !PlayerHandler.PlayerClassSkill.RequiresTarget) {
                         PlayerHandler.PlayerClassSkill.Execute(LumiaCore.Player, skillTarget);
+                        skillTarget = null;
                     } else if (!skillChargeEnded) {
                         NotifyMessage("You don't have a target.");
                     }

@@ -100,7 +100,7 @@ public class LevelHandler : MonoBehaviour {
 			if(i == 0 || i == RoomsPerLevel - 1) {
 				room = CreateRoom(levelID,EndRoomSize,EndRoomSize);
 			} else {
-				// Odd heights only (see CreateRoom), and near square, so that a path into a
+				// Odd heights only, and near square, so that a path into a
 				// neighbouring room takes Pathfinding under 200 steps.
 				int height = 9 + 2 * random.Next(2);
 				room = CreateRoom(levelID,(poolSizes[levelID] + height - 1) / height,height);
@@ -143,10 +143,8 @@ public class LevelHandler : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// A room with a door of length 1 in the middle of each side. Door takes its distance to the
-	/// corner for Left and Right doors from the far end of the side, unlike the rotated positions
-	/// it works out later, so those doors sit at (height - 1) / 2 with an odd height, where both
-	/// ways agree. The floor collider is set up unturned and turns with the room.
+	/// A room with a door of length 1 in the middle of each side, exactly in the middle with an odd
+	/// height. The floor collider is set up unturned and turns with the room.
 	/// </summary>
 	private Room CreateRoom(int levelID, int width, int height) {
 		GameObject roomObject = new GameObject("Room");

@@ -195,11 +195,11 @@ public class NetworkScript : MonoBehaviour {
     private void StartServer() {
         if (!serverStarted) {
             // Allows 3 connections besides the host.
-            Network.InitializeServer(3, listenPort, useNAT);
-            MasterServer.ipAddress = "http://203.0.113.20";
+            MasterServer.ipAddress = "203.0.113.20";
             MasterServer.port = 23466;
-            Network.natFacilitatorIP = "http://203.0.113.20";
+            Network.natFacilitatorIP = "203.0.113.20";
             Network.natFacilitatorPort = 50005;
+            Network.InitializeServer(3, listenPort, useNAT);
             MasterServer.RegisterHost("AccessLumia", ServerName);
             LumiaCore.PeerType = NetworkPeerType.Server;
 

@@ -116,7 +116,7 @@ public class PlayerHandler : MonoBehaviour
         playerHandler.experience += amountToAward;
         int extraExp = 0;
 
-        if (playerHandler.experience >= playerHandler.experienceNeededToLevelUp)
+        if (playerHandler.experience >= playerHandler.experienceNeededToLevelUp && LumiaCore.Player.GetComponent<StatHolder>().Level < 99)
         {
             extraExp = playerHandler.experience - playerHandler.experienceNeededToLevelUp;
             LevelUp();

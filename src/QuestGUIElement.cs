@@ -189,8 +189,8 @@ public class QuestGUIElement {
 		
 		if(initialTransition < 1) {
 			initialTransition += initialTransitionSpeed * Time.deltaTime * 60;
-			if(alphaValue > 1) {
-				alphaValue = 1;
+			if(initialTransition > 1) {
+				initialTransition = 1;
 			}
 		}
 		

@@ -26,9 +26,9 @@ public class ServerList : MenuWindow {
 
         // These master server and facilitator settings differ from the ones NetworkScript sets
         // when hosting.
-        MasterServer.ipAddress = "http://203.0.113.10";
+        MasterServer.ipAddress = "203.0.113.10";
         MasterServer.port = 23466;
-        Network.natFacilitatorIP = "http://203.0.113.10";
+        Network.natFacilitatorIP = "203.0.113.10";
         Network.natFacilitatorPort = 50005;
 
         // Only hosts registered under this game type string are returned; it must match
@@ -50,9 +50,8 @@ public class ServerList : MenuWindow {
     private void Window(int windowID) {
         float buttonHeight = 30;
         float windowWidth = 400;
-        // The content height is at least 400. hostData is null until the first poll, and this line
-        // would then throw.
-        scrollViewRectangle = new Rect(0, 0, 800, Mathf.Clamp(hostData.Length * buttonHeight, windowWidth, 50000));
+        // The content height is at least 400. hostData is null until the first poll.
+        scrollViewRectangle = new Rect(0, 0, 800, Mathf.Clamp((hostData != null ? hostData.Length : 0) * buttonHeight, windowWidth, 50000));
         scrollViewVector = GUI.BeginScrollView(new Rect((Screen.width / 2f) - windowWidth, 20, 800, 400), scrollViewVector, scrollViewRectangle);
         GUI.Box(scrollViewRectangle, string.Empty);
 
@@ -96,14 +95,13 @@ public class ServerList : MenuWindow {
         // The button is drawn every frame; the join conditions are checked after it so a click
         // with no hosts does nothing.
         if (GUI.Button(new Rect((Screen.width / 2f) + windowWidth - 175, 430, 175, 50), "Join Game")
-            && hostData != null && realHostData.Count > 0) {
+            && hostData != null && realHostData.Count > 0 && selectionGridIndex < realHostData.Count) {
             MenuActive = false;
             GameObject.Find("Overlay").GetComponent<OverlayScript>().Alpha = 1.5f;
             base.gameObject.GetComponent<MenuEffectHandler>().Loading = true;
             // NetworkConnector survives the level load through DontDestroyOnLoad, and
             // NetworkScript connects from it later.
             Application.LoadLevel(1);
-            // selectionGridIndex can point past the end if the list shrank since it was chosen.
             GetComponent<NetworkConnector>().InitializeConnection(realHostData[selectionGridIndex]);
         }
 

@@ -105,6 +105,7 @@ public class SkillButton
                 typeIcon = (Texture2D)Resources.Load("FastAttack");
                 iconDescription = "Quick Attack";
             }
+            else typeIcon = null;
             description = SkillWindow.GetPhysicalSkillDescription(attackName);
             key = SkillWindow.GetPhysicalSkillKey(attackName);
         }

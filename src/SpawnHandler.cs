@@ -724,8 +724,7 @@ public class SpawnHandler : MonoBehaviour
             for (int i = 0; i < enemySpawnPool[name]; i++)
             {
                 // The room is drawn uniformly, not by size, so small rooms fill up as fast as
-                // large ones. Once a drawn room has no cells left, Range(0, 0) returns 0 and
-                // indexing its empty list throws.
+                // large ones. A room whose cells are all used is no longer drawn.
                 int roomID = roomIDs[UnityEngine.Random.Range(0, roomIDs.Count)];
                 PathNode node = spawnPoints[roomID][UnityEngine.Random.Range(0, spawnPoints[roomID].Count)];
                 // Grid coordinates are offset by the level origin. Y goes on the z axis, and 0.5
@@ -733,6 +732,7 @@ public class SpawnHandler : MonoBehaviour
                 SpawnEnemy(levelToSpawnTo.StartPosition + new Vector3(node.X, 0.5f, node.Y), name, roomID, levelToSpawnTo.LevelID);
                 // Removing the used cell stops two enemies from sharing one.
                 spawnPoints[roomID].Remove(node);
+                if (spawnPoints[roomID].Count == 0) roomIDs.Remove(roomID);
             }
         }
     }

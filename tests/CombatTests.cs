@@ -72,6 +72,10 @@ public class CombatTests
         int linkerHP = linker.GetComponent<StatHolder>().CurrentHP;
         Assert.Equal(70, Hit(defender, 100));
         Assert.Equal(linkerHP - 30, linker.GetComponent<StatHolder>().CurrentHP);
+        linker.GetComponent<StatHolder>().Vitality = 50;
+        linkerHP = linker.GetComponent<StatHolder>().CurrentHP;
+        Hit(defender, 100, DamageType.Physical, CombatFlag.IgnoreDefense);
+        Assert.Equal(linkerHP - 30, linker.GetComponent<StatHolder>().CurrentHP);   // the flag goes with the share
     }
 
     [Fact]
@@ -149,6 +153,24 @@ public class CombatTests
         Assert.True(LumiaMath.IsTransformedRectangleCollision(new Rect(1, 2, 1, 1), 0, diagonal, angle));
         Assert.False(LumiaMath.IsTransformedRectangleCollision(new Rect(3, 0, 1, 1), 0, diagonal, angle)); // inside its bounds only
         Assert.False(LumiaMath.IsTransformedRectangleCollision(new Rect(3, 0, 1, 1), 0, new Rect(2, 2, 1, 1), Mathf.PI / 4));
+    }
+
+    [Fact]
+    public void TheGlacialConeHitsEitherSideOfItsTargetAlsoFacingAlongNegativeX()
+    {
+        Play.Host("Rea", "Reaper");
+        GameObject target = Blubb(0, -3);
+        StatHolder across = Blubb(1, -3).GetComponent<StatHolder>();
+        StatHolder outside = Blubb(2, -3).GetComponent<StatHolder>();
+        target.transform.position += new Vector3(0, 0, 0.2f);
+        across.transform.position += new Vector3(0, 0, -0.6f);   // within the cone, past the -x axis
+        outside.transform.position += new Vector3(0, 0, 3);
+
+        UnityEngine.Random.InitState(1);
+        CombatHandler.GetAttack(AttackName.GlacialAttack).Execute(LumiaCore.Player, target);
+        Assert.True(target.GetComponent<StatHolder>().CurrentHP < target.GetComponent<StatHolder>().HP);
+        Assert.True(across.CurrentHP < across.HP);
+        Assert.Equal(outside.HP, outside.CurrentHP);
     }
 
     [Fact]

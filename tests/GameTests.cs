@@ -129,6 +129,7 @@ public class GameTests
         Vector3 spawn = Player.transform.position;
         GameObject blubb = LoneBlubb(3);
         Player.GetComponent<StatHolder>().CurrentHP = 150;
+        Assert.True(WaitUntil(() => blubb.GetComponent<StatHolder>().MovementSpeedModifier < 0.9f, 3));   // its aggro sets its pace
 
         Assert.True(WaitUntil(() => Vector3.Distance(blubb.transform.position, spawn) < 2, 10));
         Assert.True(WaitUntil(() => Play.Screen().Contains("Tess was taken down."), 20));
@@ -170,6 +171,11 @@ public class GameTests
         Play.Key("w");
         Assert.Contains("label \"Shadow Crescendo !!\"", Play.Screen());
         Assert.Equal(5, Controller.SkillList.Count);
+
+        ClickOn(blubb);                                     // the move drops the queue
+        Assert.True(WaitUntil(() => AtTarget(blubb) && Controller.AllowedToAddSkill, 2));
+        Play.Key("q");
+        Assert.Contains("sound sparkattack", Play.Screen());
     }
 
     [Fact]
@@ -434,5 +440,23 @@ public class GameTests
         Near(new Vector3(spawn.x, Player.transform.position.y, spawn.z), Player.transform.position);
         Assert.Equal(stats.HP, stats.CurrentHP);
         Near(Player.transform.position + new Vector3(5, 10, -5), Camera.main.transform.position);
+    }
+    [Fact]
+    public void AWoundedEnemyFleesToAFriendAndOnceThereFightsAgain()
+    {
+        Play.Host("Tess", "Reaper");
+        GameObject blubb = LumiaCore.EnemyList.First(e => e.GetComponent<StatHolder>().Name == "Blubb");
+        Vector3 at = Player.transform.position;
+        blubb.transform.position = new Vector3(at.x, blubb.transform.position.y, at.z + 3);
+        StatHolder stats = blubb.GetComponent<StatHolder>();
+        stats.CurrentHP = stats.HP / 5;                     // below 30%: it flees
+        Vector3 from = blubb.transform.position;
+        Assert.True(WaitUntil(() => Vector3.Distance(from, blubb.transform.position) > 3, 5));
+        Play.Wait(8);                                       // at its friend, out of the player's reach
+        foreach (GameObject enemy in LumiaCore.EnemyList)
+            if (enemy != blubb) enemy.GetComponent<CharacterControllerScript>().Kill();
+        Player.transform.position = blubb.transform.position + new Vector3(2, 0.3f, 0);
+        StatHolder player = Player.GetComponent<StatHolder>();
+        Assert.True(WaitUntil(() => player.CurrentHP < player.HP, 8));
     }
 }

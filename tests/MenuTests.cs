@@ -119,6 +119,18 @@ public class MenuTests
             foreach (string button in new[] { "Refresh", "Join Game", "Start New Server", "Back" })
                 Assert.Contains("button \"" + button + "\"", list);
 
+            WriteHost(folder, 4, "Second", 1, running);
+            Play.Click(327, 455);   // Refresh
+            Play.Wait(0.6f);
+            Play.Click(400, 95);    // its row
+            Assert.Contains("button \"1/4 (selected)\"", Play.Screen());
+            File.Delete(Path.Combine(folder, "4.host"));
+            Play.Click(327, 455);
+            Play.Wait(0.6f);
+            Play.Click(952, 455);   // Join Game, with the selected row gone
+            Play.Wait(1);
+            Assert.Contains("button \"Join Game\"", Play.Screen());
+
             Play.Click(640, 455);   // Start New Server
             Play.Wait(1);
             Assert.Contains("label \"Server Name:\"", Play.Screen());
@@ -130,7 +142,7 @@ public class MenuTests
         }
         finally
         {
-            foreach (int port in new[] { 1, 2, 3 }) File.Delete(Path.Combine(folder, port + ".host"));
+            foreach (int port in new[] { 1, 2, 3, 4 }) File.Delete(Path.Combine(folder, port + ".host"));
         }
     }
 
