@@ -90,8 +90,8 @@ public class SkillButton
         }
         set
         {
-            // Setting the name reloads icon, type badge, description and key; the type badge is
-            // only replaced for Slow or Fast attacks.
+            // Setting the name reloads icon, type badge, description and key; only Slow and Fast
+            // attacks have a type badge.
             attackName = value;
             icon = SkillWindow.GetPhysicalSkillIcon(attackName);
             attackType = SkillWindow.GetPhysicalSkillType(attackName);
