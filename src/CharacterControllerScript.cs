@@ -576,7 +576,7 @@ public class CharacterControllerScript : MonoBehaviour {
 						//if enough time has passed, start attacking
 						if(attackTimer >= attackList[0].Delay)
 						{
-							moveState = global::CharacterMoveState.Attacking;
+							moveState = CharacterMoveState.Attacking;
 						}
 					}
 					break;
@@ -589,7 +589,7 @@ public class CharacterControllerScript : MonoBehaviour {
 						storedAttackSpeed = statHolder.AttackSpeed;
 						attackTimer = 0;
 						
-						moveState = global::CharacterMoveState.WaitingBetweenAttacks;
+						moveState = CharacterMoveState.WaitingBetweenAttacks;
 						attackList[0].Execute(gameObject, target);
 						attackList.RemoveAt(0);
 						

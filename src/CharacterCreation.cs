@@ -42,14 +42,14 @@ public class CharacterCreation : MenuWindow {
         // An empty name blocks creation, as an empty server name blocks StartNewServer.
         if (GUI.Button(new Rect(Screen.width / 2 + 150, 400, 150, 50), "Create") && characterName != string.Empty) {
             PlayerData build = NetworkScript.GetBuild(selectedClass);
-            CharacterSelection characterSelection = base.gameObject.GetComponent<CharacterSelection>();
+            CharacterSelection characterSelection = gameObject.GetComponent<CharacterSelection>();
             characterSelection.Character = new MenuStatHolder(characterName, build.ClassSkill, build.Str, build.Dex, build.Agi, build.Vit, build.Luk);
             characterSelection.CharacterClass = selectedClass;
-            base.gameObject.GetComponent<MenuEffectHandler>().ChangeScreenTo(ScreenChange.CharacterSelection);
+            gameObject.GetComponent<MenuEffectHandler>().ChangeScreenTo(ScreenChange.CharacterSelection);
         }
 
         if (GUI.Button(new Rect(Screen.width / 2 + 150, 460, 150, 35), "Back")) {
-            base.gameObject.GetComponent<MenuEffectHandler>().ChangeScreenTo(ScreenChange.CharacterSelection);
+            gameObject.GetComponent<MenuEffectHandler>().ChangeScreenTo(ScreenChange.CharacterSelection);
         }
     }
     #endregion

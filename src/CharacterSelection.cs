@@ -50,15 +50,15 @@ public class CharacterSelection : MenuWindow {
             PlayerData.Name = Character.Name;
             PlayerData.SetValues(NetworkScript.GetBuild(CharacterClass));
             NetworkScript.playerClass = CharacterClass;
-            base.gameObject.GetComponent<MenuEffectHandler>().ChangeScreenTo(ScreenChange.ServerList);
+            gameObject.GetComponent<MenuEffectHandler>().ChangeScreenTo(ScreenChange.ServerList);
         }
 
         if (GUI.Button(new Rect(Screen.width / 2 - 280, 400, 200, 50), "Create Character")) {
-            base.gameObject.GetComponent<MenuEffectHandler>().ChangeScreenTo(ScreenChange.CharacterCreation);
+            gameObject.GetComponent<MenuEffectHandler>().ChangeScreenTo(ScreenChange.CharacterCreation);
         }
 
         if (GUI.Button(new Rect(Screen.width / 2 + 150, 460, 150, 35), "Back")) {
-            base.gameObject.GetComponent<MenuEffectHandler>().ChangeScreenTo(ScreenChange.MainMenu);
+            gameObject.GetComponent<MenuEffectHandler>().ChangeScreenTo(ScreenChange.MainMenu);
         }
     }
     #endregion

@@ -465,11 +465,11 @@ public class GameUserInterface : MonoBehaviour {
 
     public bool IsMouseOnGUI {
         get {
-            UnityEngine.Rect targetMessageRect = gameUserInterface.GetComponent<SkillBar>().Rectangle;
+            Rect targetMessageRect = gameUserInterface.GetComponent<SkillBar>().Rectangle;
             if (targetMessageRect.Contains(LumiaCore.MousePosition)) { return true; } //Behavior frame
 
             // 256 / 2 is integer division, so the top is Screen.height - 133.
-            UnityEngine.Rect baseRect = new UnityEngine.Rect(10, Screen.height - 256 / 2 - 5, 481, 145);
+            Rect baseRect = new Rect(10, Screen.height - 256 / 2 - 5, 481, 145);
             if (baseRect.Contains(LumiaCore.MousePosition)) { return true; } //Base frame
 
             if (statWindowRect.Contains(LumiaCore.MousePosition) && StatWindowActive) { return true;} //Stat window

@@ -43,7 +43,7 @@ public class MainMenu : MonoBehaviour {
             if (GUI.Button(new Rect((Screen.width / 2) - (300 / 2), Screen.height * 0.5f, 300, 60), "Start Game")) {
                 // Goes through the fade handler rather than toggling menus directly, so the fade
                 // plays and double clicks during a fade are ignored.
-                base.gameObject.GetComponent<MenuEffectHandler>().ChangeScreenTo(ScreenChange.CharacterSelection);
+                gameObject.GetComponent<MenuEffectHandler>().ChangeScreenTo(ScreenChange.CharacterSelection);
             }
 
             if (GUI.Button(new Rect((Screen.width / 2) - (300 / 2), Screen.height * 0.6f, 300, 60), "Exit")) {
@@ -51,7 +51,7 @@ public class MainMenu : MonoBehaviour {
             }
 
             if (GUI.Button(new Rect((Screen.width / 2) - (300 / 2), Screen.height * 0.7f, 300, 60), "Options")) {
-                base.gameObject.GetComponent<MenuEffectHandler>().ChangeScreenTo(ScreenChange.Options);
+                gameObject.GetComponent<MenuEffectHandler>().ChangeScreenTo(ScreenChange.Options);
             }
 
             // recruiting shit

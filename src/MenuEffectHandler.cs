@@ -48,12 +48,12 @@ public class MenuEffectHandler : MonoBehaviour {
     /// null and this throws.
     /// </summary>
     private void DeactivateAllMenus() {
-        base.gameObject.GetComponent<MainMenu>().MenuActive = false;
-        base.gameObject.GetComponent<CharacterCreation>().MenuActive = false;
-        base.gameObject.GetComponent<CharacterSelection>().MenuActive = false;
-        base.gameObject.GetComponent<Options>().MenuActive = false;
-        base.gameObject.GetComponent<ServerList>().MenuActive = false;
-        base.gameObject.GetComponent<StartNewServer>().MenuActive = false;
+        gameObject.GetComponent<MainMenu>().MenuActive = false;
+        gameObject.GetComponent<CharacterCreation>().MenuActive = false;
+        gameObject.GetComponent<CharacterSelection>().MenuActive = false;
+        gameObject.GetComponent<Options>().MenuActive = false;
+        gameObject.GetComponent<ServerList>().MenuActive = false;
+        gameObject.GetComponent<StartNewServer>().MenuActive = false;
     }
 
     // Update is called once per frame
@@ -82,27 +82,27 @@ public class MenuEffectHandler : MonoBehaviour {
             switch (screen) {
                 // screens can be added down here
                 case ScreenChange.MainMenu: {
-                    base.gameObject.GetComponent<MainMenu>().MenuActive = true;
+                    gameObject.GetComponent<MainMenu>().MenuActive = true;
                     break;
                 }
                 case ScreenChange.CharacterCreation: {
-                    base.gameObject.GetComponent<CharacterCreation>().MenuActive = true;
+                    gameObject.GetComponent<CharacterCreation>().MenuActive = true;
                     break;
                 }
                 case ScreenChange.CharacterSelection: {
-                    base.gameObject.GetComponent<CharacterSelection>().MenuActive = true;
+                    gameObject.GetComponent<CharacterSelection>().MenuActive = true;
                     break;
                 }
                 case ScreenChange.Options: {
-                    base.gameObject.GetComponent<Options>().MenuActive = true;
+                    gameObject.GetComponent<Options>().MenuActive = true;
                     break;
                 }
                 case ScreenChange.ServerList: {
-                    base.gameObject.GetComponent<ServerList>().MenuActive = true;
+                    gameObject.GetComponent<ServerList>().MenuActive = true;
                     break;
                 }
                 case ScreenChange.StartNewServer: {
-                    base.gameObject.GetComponent<StartNewServer>().MenuActive = true;
+                    gameObject.GetComponent<StartNewServer>().MenuActive = true;
                     break;
                 }
             }

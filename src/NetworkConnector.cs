@@ -36,7 +36,7 @@ public class NetworkConnector : MonoBehaviour {
     }
 
     void Start() {
-        DontDestroyOnLoad(base.gameObject);
+        DontDestroyOnLoad(gameObject);
     }
 
     // Update is called once per frame

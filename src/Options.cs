@@ -25,11 +25,11 @@ public class Options : MenuWindow {
         // A small unlabelled close button in the top-right corner of the window; it does the same
         // as Back.
         if (GUI.Button(new Rect(windowRect.width - 18, 2, 16, 16), string.Empty)) {
-                base.gameObject.GetComponent<MenuEffectHandler>().ChangeScreenTo(ScreenChange.MainMenu);
+                gameObject.GetComponent<MenuEffectHandler>().ChangeScreenTo(ScreenChange.MainMenu);
         }
 
         if (GUI.Button(new Rect(windowRect.width / 2 - 50, windowRect.height * 0.9f, 100, 50), "Back")) {
-            base.gameObject.GetComponent<MenuEffectHandler>().ChangeScreenTo(ScreenChange.MainMenu);
+            gameObject.GetComponent<MenuEffectHandler>().ChangeScreenTo(ScreenChange.MainMenu);
         }
     }
     // Update is called once per frame

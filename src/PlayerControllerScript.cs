@@ -91,7 +91,7 @@ public class PlayerControllerScript : MonoBehaviour
                         // checks the floor first
                         if (Physics.Raycast(ray, out hit, 100, (1 << 11)))
                         {
-                            base.GetComponent<CharacterControllerScript>().Move(hit.point);
+                            GetComponent<CharacterControllerScript>().Move(hit.point);
                             // The floor collider is remembered so walking close to it can trigger
                             // a level change.
                             targetEnterance = hit.collider.gameObject;
@@ -114,7 +114,7 @@ public class PlayerControllerScript : MonoBehaviour
                             targetX = (int)hit.collider.gameObject.transform.position.x;
                             targetY = (int)hit.collider.gameObject.transform.position.z;
                             
-                            base.GetComponent<CharacterControllerScript>().MoveToAttack(hit.collider.gameObject.GetComponent<CharacterControllerScript>().CharacterID);
+                            GetComponent<CharacterControllerScript>().MoveToAttack(hit.collider.gameObject.GetComponent<CharacterControllerScript>().CharacterID);
                         }
                         else if (Physics.Raycast(ray, out hit, 100, (1 << 8))) // then checks if there's the floor out of bounds
                         {
@@ -123,7 +123,7 @@ public class PlayerControllerScript : MonoBehaviour
                             // Clicking outside the playable floor drops the current target.
                             GameUserInterface.ClearSavedTargetInfo();
 
-                            base.GetComponent<CharacterControllerScript>().Move(hit.point);
+                            GetComponent<CharacterControllerScript>().Move(hit.point);
                         }
                     }
                 }

@@ -98,7 +98,7 @@ public class ServerList : MenuWindow {
             && hostData != null && realHostData.Count > 0 && selectionGridIndex < realHostData.Count) {
             MenuActive = false;
             GameObject.Find("Overlay").GetComponent<OverlayScript>().Alpha = 1.5f;
-            base.gameObject.GetComponent<MenuEffectHandler>().Loading = true;
+            gameObject.GetComponent<MenuEffectHandler>().Loading = true;
             // NetworkConnector survives the level load through DontDestroyOnLoad, and
             // NetworkScript connects from it later.
             Application.LoadLevel(1);
@@ -106,11 +106,11 @@ public class ServerList : MenuWindow {
         }
 
         if (GUI.Button(new Rect((Screen.width / 2f) - 150, 430, 300, 50), "Start New Server")) {
-            base.gameObject.GetComponent<MenuEffectHandler>().ChangeScreenTo(ScreenChange.StartNewServer);
+            gameObject.GetComponent<MenuEffectHandler>().ChangeScreenTo(ScreenChange.StartNewServer);
         }
 
         if (GUI.Button(new Rect((Screen.width / 2f) + windowWidth - 175, 490, 175, 40), "Back")) {
-            base.gameObject.GetComponent<MenuEffectHandler>().ChangeScreenTo(ScreenChange.CharacterSelection);
+            gameObject.GetComponent<MenuEffectHandler>().ChangeScreenTo(ScreenChange.CharacterSelection);
         }
     }
 

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -33,7 +32,7 @@ public class SparkAttackEffect : AttackEffect {
 	public override void Execute (GameObject attacker, GameObject defender) {
 		
 		// Damage is a random base roll between the min and max, plus the flat Attack stat.
-		float attackDamage = UnityEngine.Random.Range(attacker.GetComponent<StatHolder>().MinBaseAttack, attacker.GetComponent<StatHolder>().MaxBaseAttack) + attacker.GetComponent<StatHolder>().Attack;
+		float attackDamage = Random.Range(attacker.GetComponent<StatHolder>().MinBaseAttack, attacker.GetComponent<StatHolder>().MaxBaseAttack) + attacker.GetComponent<StatHolder>().Attack;
 		// Positions use x and z only, so height differences do not affect range.
 		Vector2 attackerPos = new Vector2(attacker.transform.position.x, attacker.transform.position.z);
 		
@@ -61,7 +60,7 @@ public class SparkAttackEffect : AttackEffect {
 		{
 			GameObject enemyTarget;
 			// The integer Random.Range excludes its maximum, so the index is always valid.
-			enemyTarget = viableEnemies[UnityEngine.Random.Range(0, viableEnemies.Count)];
+			enemyTarget = viableEnemies[Random.Range(0, viableEnemies.Count)];
 			CombatHandler.ResolveAttack(attackDamage * damageModifier, DamageType.Physical, attacker, enemyTarget, CombatFlag.AlwaysHits);
 			EffectHandler.GenerateParticleEffect(ParticleEffectName.Flash, enemyTarget.transform.position);
 			EffectHandler.GenerateParticleEffect(ParticleEffectName.Sparks, enemyTarget.transform.position);		

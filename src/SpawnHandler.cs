@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -635,7 +634,7 @@ public class SpawnHandler : MonoBehaviour
 
         // Yaw is drawn from the int overload of Random.Range, so it is a whole degree from 0 to
         // 359. Group 0 is the network group.
-        GameObject enemyInstance = (GameObject)Network.Instantiate(prefab, spawnPosition, Quaternion.Euler(0f, UnityEngine.Random.Range(0, 360), 0f), 0);
+        GameObject enemyInstance = (GameObject)Network.Instantiate(prefab, spawnPosition, Quaternion.Euler(0f, Random.Range(0, 360), 0f), 0);
         // Identity, group and level are assigned before SetStats, so boss registration inside
         // SetStats sees a fully tagged instance.
         enemyInstance.GetComponent<AIControllerScript>().EnemyName = name;
@@ -679,7 +678,7 @@ public class SpawnHandler : MonoBehaviour
 
         // levelPool must be non-empty. Each level currently holds one pool, so this always picks
         // index 0.
-        Dictionary<EnemyName, int> enemySpawnPool = levelPool[UnityEngine.Random.Range(0, levelPool.Count)];
+        Dictionary<EnemyName, int> enemySpawnPool = levelPool[Random.Range(0, levelPool.Count)];
 
         Dictionary<int, List<PathNode>> spawnPoints = new Dictionary<int, List<PathNode>>();
         List<int> roomIDs = new List<int>();
@@ -725,8 +724,8 @@ public class SpawnHandler : MonoBehaviour
             {
                 // The room is drawn uniformly, not by size, so small rooms fill up as fast as
                 // large ones. A room whose cells are all used is no longer drawn.
-                int roomID = roomIDs[UnityEngine.Random.Range(0, roomIDs.Count)];
-                PathNode node = spawnPoints[roomID][UnityEngine.Random.Range(0, spawnPoints[roomID].Count)];
+                int roomID = roomIDs[Random.Range(0, roomIDs.Count)];
+                PathNode node = spawnPoints[roomID][Random.Range(0, spawnPoints[roomID].Count)];
                 // Grid coordinates are offset by the level origin. Y goes on the z axis, and 0.5
                 // lifts the spawn above the floor.
                 SpawnEnemy(levelToSpawnTo.StartPosition + new Vector3(node.X, 0.5f, node.Y), name, roomID, levelToSpawnTo.LevelID);

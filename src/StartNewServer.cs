@@ -47,7 +47,7 @@ public class StartNewServer : MenuWindow {
             MenuActive = false;
             NetworkScript.ServerName = serverName;
             GameObject.Find("Overlay").GetComponent<OverlayScript>().Alpha = 1.5f;
-            base.gameObject.GetComponent<MenuEffectHandler>().Loading = true;
+            gameObject.GetComponent<MenuEffectHandler>().Loading = true;
             // LoadLevel runs at the end of the frame, so the static flags set around it are still
             // there when NetworkScript in the new level reads them.
             Application.LoadLevel(1);
@@ -56,7 +56,7 @@ public class StartNewServer : MenuWindow {
         }
 
         if (GUI.Button(new Rect(Screen.width / 2 + 300 - 150, 330, 150, 35), "Back")) {
-            base.gameObject.GetComponent<MenuEffectHandler>().ChangeScreenTo(ScreenChange.ServerList);
+            gameObject.GetComponent<MenuEffectHandler>().ChangeScreenTo(ScreenChange.ServerList);
         }
     }
 
