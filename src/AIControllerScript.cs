@@ -171,8 +171,6 @@ public class AIControllerScript : MonoBehaviour
 		{
 			List<GameObject> enemies = EnemyHandler.GetEnemyGroup(room.GetComponent<Room>().RoomID);
 			
-			int RoomID = room.GetComponent<Room>().RoomID;
-			
 			if (enemies != null && enemies.Count > 0)
 			{
 				int idx = Random.Range(0, enemies.Count);
@@ -428,7 +426,7 @@ public class AIControllerScript : MonoBehaviour
 				// when a path exists whose first node has G below 150; otherwise it runs away.
 				case AIState.Fleeing:
 						
-					if (!retreated && retreated == false)
+					if (!retreated)
 					{
 						if (!movingToDestination)
 						{

@@ -52,18 +52,18 @@ public class ChangeLevelScript : MonoBehaviour
 		// The shader and color are saved before highlighting so OnMouseExit can restore them.
 		// Reading .material gives this renderer its own material instance, so objects sharing the
 		// material are left alone.
-		storedShaderName = ((MeshRenderer)gameObject.GetComponentInChildren<MeshRenderer>()).material.shader.name;
-        storedMaterialColor = ((MeshRenderer)gameObject.GetComponentInChildren<MeshRenderer>()).material.color;
+		storedShaderName = gameObject.GetComponentInChildren<MeshRenderer>().material.shader.name;
+        storedMaterialColor = gameObject.GetComponentInChildren<MeshRenderer>().material.color;
 				
-		((MeshRenderer)gameObject.GetComponentInChildren<MeshRenderer>()).material.shader = Shader.Find ("Self-Illumin/Diffuse");
-        ((MeshRenderer)gameObject.GetComponentInChildren<MeshRenderer>()).material.color = Color.white;
+		gameObject.GetComponentInChildren<MeshRenderer>().material.shader = Shader.Find ("Self-Illumin/Diffuse");
+        gameObject.GetComponentInChildren<MeshRenderer>().material.color = Color.white;
 		
 	}
 	
 	// Function to make the object normal again when not being hovered over
 	void OnMouseExit()
 	{
-		((MeshRenderer)gameObject.GetComponentInChildren<MeshRenderer>()).material.shader = Shader.Find (storedShaderName);
-        ((MeshRenderer)gameObject.GetComponentInChildren<MeshRenderer>()).material.color = storedMaterialColor;
+		gameObject.GetComponentInChildren<MeshRenderer>().material.shader = Shader.Find (storedShaderName);
+        gameObject.GetComponentInChildren<MeshRenderer>().material.color = storedMaterialColor;
 	}
 }

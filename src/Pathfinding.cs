@@ -60,7 +60,7 @@ public class Pathfinding : MonoBehaviour
     {
         pathfinding.surroundingNodes.Clear();
 
-        PathNode node = new PathNode();
+        PathNode node;
 
         for (int i = -1; i < 2; i++)
         {
@@ -109,8 +109,8 @@ public class Pathfinding : MonoBehaviour
         start.ParentNode = null;
         pathfinding.openList.Clear();
 
-        PathNode startNode = new PathNode();
-        PathNode endNode = new PathNode();
+        PathNode startNode;
+        PathNode endNode;
 
         pathfinding.counter = 0;
 
@@ -120,7 +120,7 @@ public class Pathfinding : MonoBehaviour
 
         startNode = start;
         endNode = goal;
-        PathNode q = new PathNode();
+        PathNode q;
 
         startNode.G = 0;
         startNode.Heuristic = pathfinding.CalculateDiagonalHeuristic(startNode, endNode, 10, 14);

@@ -107,13 +107,6 @@ public class PlayerControllerScript : MonoBehaviour
 
                             targetEnterance = null;
 
-                            int originX, originY, targetX, targetY;
-
-                            originX = (int)gameObject.transform.position.x;
-                            originY = (int)gameObject.transform.position.z;
-                            targetX = (int)hit.collider.gameObject.transform.position.x;
-                            targetY = (int)hit.collider.gameObject.transform.position.z;
-                            
                             GetComponent<CharacterControllerScript>().MoveToAttack(hit.collider.gameObject.GetComponent<CharacterControllerScript>().CharacterID);
                         }
                         else if (Physics.Raycast(ray, out hit, 100, (1 << 8))) // then checks if there's the floor out of bounds
