@@ -196,11 +196,11 @@ public class CharacterControllerScript : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		//randomize start idling position of charactr
-		foreach(AnimationState d in animation) {
-			if(d.name == "Idle") {
+		foreach(AnimationState animationState in animation) {
+			if(animationState.name == "Idle") {
 				// Each character starts its idle loop at a random point, so a group does not
 				// animate in lockstep.
-				d.time = Random.Range(0, d.length);
+				animationState.time = Random.Range(0, animationState.length);
 				break;
 			}
 		}
@@ -565,8 +565,8 @@ public class CharacterControllerScript : MonoBehaviour {
 							// Set before querying so only one attack request is outstanding; it is
 							// cleared once an attack arrives or the character moves.
 							queryingServer = true;
-                            int attackNameID = 1; //if it's a melee attack
-                            int attackModeID = 0; //hardcoded to normal mode for now
+                            int attackNameID = (int)AttackName.AutoAttack; //if it's a melee attack
+                            int attackModeID = (int)AttackMode.AutoAttack; //hardcoded to normal mode for now
                             QueryAttack(this.characterID, attackNameID, attackModeID);
 						}
 					}else
@@ -630,12 +630,12 @@ public class CharacterControllerScript : MonoBehaviour {
 							animation.Stop();
 						}
 						
-						foreach(AnimationState d in animation) {
-							if(d.name == "Attack") {
+						foreach(AnimationState animationState in animation) {
+							if(animationState.name == "Attack") {
 								// Speeds up the Attack clip so it fits within the next skill's
 								// delay; a 1 s clip with a 0.5 s delay plays at about 1.98x. A
 								// zero Delay would divide by zero.
-								d.speed = d.length/skillList[0].Delay*0.99f;
+								animationState.speed = animationState.length/skillList[0].Delay*0.99f;
 							}
 						}
 						

@@ -701,11 +701,11 @@ public class GameUserInterface : MonoBehaviour {
 
             if (partyNoSelf != null) {
 
-                foreach (GameObject gameObject in partyNoSelf) {
-                    if (gameObject == LumiaCore.Player) {
+                foreach (GameObject partyMember in partyNoSelf) {
+                    if (partyMember == LumiaCore.Player) {
                         // Breaking right after Remove is required: continuing a foreach over a
                         // modified list throws.
-                        partyNoSelf.Remove(gameObject);
+                        partyNoSelf.Remove(partyMember);
                         break;
                     }
                 }

@@ -105,10 +105,10 @@ public class Room : MonoBehaviour {
 	/// Turns the room a quarter turn about the Y axis and swaps Width and Height to match.
 	/// </summary>
 	public void Rotate() {
-		int oldWidth = Height;
-		int oldHeight = Width;
-		Width = oldWidth;
-		Height = oldHeight;
+		int newWidth = Height;
+		int newHeight = Width;
+		Width = newWidth;
+		Height = newHeight;
 		gameObject.transform.Rotate(new Vector3(0,1,0),90);
 		
 		switch(direction) {
