@@ -24,8 +24,8 @@ public class AoEAttackEffect : AttackEffect
 					attacker.GetComponent<StatHolder>().Attack;
 		
 		// World z goes into y so the distance check works on the ground plane.
-		Vector2 attackerPosition = new Vector3(attacker.transform.position.x, attacker.transform.position.z);
-		Vector2 defenderPosition = new Vector3(defender.transform.position.x, defender.transform.position.z);
+		Vector2 attackerPosition = new Vector2(attacker.transform.position.x, attacker.transform.position.z);
+		Vector2 defenderPosition = new Vector2(defender.transform.position.x, defender.transform.position.z);
 
 		List<GameObject> enemyList = LumiaCore.EnemyList;
 		foreach(GameObject enemy in enemyList)

@@ -32,8 +32,8 @@ public class ConeAttackEffect : AttackEffect
 	{
 		float damageDone =  Random.Range(attacker.GetComponent<StatHolder>().MinBaseAttack, attacker.GetComponent<StatHolder>().MaxBaseAttack) + attacker.GetComponent<StatHolder>().Attack;
 		
-		Vector2 attackerPosition = new Vector3(attacker.transform.position.x, attacker.transform.position.z);
-		Vector2 defenderPosition = new Vector3(defender.transform.position.x, defender.transform.position.z);
+		Vector2 attackerPosition = new Vector2(attacker.transform.position.x, attacker.transform.position.z);
+		Vector2 defenderPosition = new Vector2(defender.transform.position.x, defender.transform.position.z);
 		Vector2 directionVector = defenderPosition - attackerPosition;
 		
 		float attackerFaceAngle = Mathf.Atan2(directionVector.y, directionVector.x);
