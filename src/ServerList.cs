@@ -95,7 +95,7 @@ public class ServerList : MenuWindow {
         // The button is drawn every frame; the join conditions are checked after it so a click
         // with no hosts does nothing.
         if (GUI.Button(new Rect((Screen.width / 2f) + windowWidth - 175, 430, 175, 50), "Join Game")
-            && hostData != null && realHostData.Count > 0 && selectionGridIndex < realHostData.Count) {
+            && hostData != null && selectionGridIndex < realHostData.Count) {
             MenuActive = false;
             GameObject.Find("Overlay").GetComponent<OverlayScript>().Alpha = 1.5f;
             gameObject.GetComponent<MenuEffectHandler>().Loading = true;
